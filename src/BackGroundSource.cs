@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.Audio;
+
+public class BackGroundSource : MonoBehaviour
+{
+    #region inspector
+    [SerializeField]
+    private AudioClip music;
+    [SerializeField]
+    private float fadeSpeed = 1f;
+    #endregion
+
+    private void Start()
+    {
+        // Requesting the clip that is already current does not restart it.
+        GameSingleton<MusicManager>.Instance.PlayBackground(music, fadeSpeed);
+    }
+}

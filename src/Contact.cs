@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Contact : MonoBehaviour {
+
+    public void SendMail()
+    {
+    }
+}

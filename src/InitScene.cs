@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class InitScene : MonoBehaviour {
+	void Start () {
+        FindObjectOfType<UIManager>().LoadMenu();
+    }
+}
