@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using SmartLocalization;
-using PhysicHelper;
+using static PhysicHelper;
 
 /// <summary>
 /// Shown after a loss. It puts all physics to sleep, freezes the camera, mutes the music while the

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Lanmevik;
 
 /// NOTE: Remember, the Instance will be null if its GameObject isn't active.
 public class LevelUIManager : UIManager

@@ -1,4 +1,3 @@
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using SmartLocalization;
 
@@ -13,7 +12,7 @@ public class MenuBehavior : MonoBehaviour {
 
     void Start() {
         if (!MusicManager.HasInstance) {
-            MusicManager.Instance.PlayBackground(MusicConstantes.Instance.menu);
+            MusicManager.Instance.PlayBackground(MusicConstantes.Instance.menu, 2);
         }
 
         ManageCulture();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.iOS;
 using UnityEngine.EventSystems;
 
 public class MenuUIManager : UIManager

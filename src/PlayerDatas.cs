@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// Player progress, kept as a lazily created singleton and saved whole through Serializer; fields
+/// Player progress, kept as a lazily created singleton and saved whole through PersistenceUtil; fields
 /// marked NonSerialized stay out of the file.
 /// </summary>
 [Serializable]
@@ -119,7 +119,7 @@ class PlayerDatas
     private void LoadFromFile()
     {
         List<LevelDatas> levelsFromBuild = GetAllLevelInBuild();
-        PlayerDatas playerFromResources = new Serializer().Load<PlayerDatas>(PlayerDatas.FileName);
+        PlayerDatas playerFromResources = PersistenceUtil<PlayerDatas>.LoadOrDelete(PlayerDatas.FileName);
         if (playerFromResources != null)
         {
             foreach (LevelDatas lvlFromBuild  in levelsFromBuild)
@@ -145,7 +145,7 @@ class PlayerDatas
 
     private void Save()
     {
-        new Serializer().Save(FileName, this);
+        PersistenceUtil<PlayerDatas>.Save(this, FileName);
     }
 
     public void UnLockAll()
@@ -174,7 +174,7 @@ class PlayerDatas
     /// </summary>
     public void ResetAll()
     {
-        new Serializer().Delete(FileName);
+        PersistenceUtil<PlayerDatas>.Delete(FileName);
 
         foreach (LevelDatas ls in levels)
         {

@@ -1,4 +1,3 @@
-using UnityEngine.Assertions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;

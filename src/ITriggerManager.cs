@@ -1,0 +1,7 @@
+/// <summary>
+/// Told by TriggerDestructible when one of its watched destructibles has broken.
+/// </summary>
+public interface ITriggerManager
+{
+    void OnTrigger();
+}

@@ -1,0 +1,27 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>Starts the engine stand-in on a fresh data folder, and forgets the game's static state as a new run would.</summary>
+static class Host
+{
+    public static string Start()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        EngineHost.LogToConsole = false;
+        EngineHost.Reset(dir);
+        Restart();
+        return dir;
+    }
+
+    /// <summary>A new run on the same data folder: the engine and the game's singletons start over.</summary>
+    public static void Restart()
+    {
+        EngineHost.Reset(Application.persistentDataPath);
+        typeof(PlayerDatas).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        foreach (string e in new[] { "levelSuccessEvent", "levelLoadEvent" })
+            typeof(EventManager).GetField(e, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+}
