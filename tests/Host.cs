@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Play;
 using UnityEngine;
 
 /// <summary>Starts the engine stand-in on a fresh data folder, and forgets the game's static state as a new run would.</summary>
@@ -14,6 +15,12 @@ static class Host
         EngineHost.Reset(dir);
         Restart();
         return dir;
+    }
+
+    /// <summary>Starts examples/Play on a fresh data folder: the game as the program joins it, on the Menu.</summary>
+    public static Player Play()
+    {
+        return Player.Start(Start());
     }
 
     /// <summary>A new run on the same data folder: the engine and the game's singletons start over.</summary>
