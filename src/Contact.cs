@@ -2,7 +2,11 @@ using UnityEngine;
 
 public class Contact : MonoBehaviour {
 
+    [SerializeField]
+    string address;
+
     public void SendMail()
     {
+        Application.OpenURL("mailto:" + address);
     }
 }
