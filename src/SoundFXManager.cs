@@ -215,11 +215,6 @@ public class SoundFXManager : GameSingleton<SoundFXManager>
         if (GameSingleton<SoundFXManager>.Instance.volumeFactor == 0)
             return;
 
-        foreach (TriggerPool pool in triggerPools.Values)
-        {
-            pool.Update();
-        }
-
         enumerator = triggerPools.GetEnumerator();
         while(enumerator.MoveNext())
         {
