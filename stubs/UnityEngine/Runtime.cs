@@ -245,10 +245,11 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int level = 3;
+        // The player keeps the chosen level in its preferences, as Unity's standalone players do.
+        const string Key = "UnityGraphicsQuality";
         public static string[] names { get; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
-        public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Math.Max(0, Math.Min(names.Length - 1, index)); }
+        public static int GetQualityLevel() { return PlayerPrefs.GetInt(Key, 3); }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { PlayerPrefs.SetInt(Key, Math.Max(0, Math.Min(names.Length - 1, index))); }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
