@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads: initializing makes ads ready; showing one counts it, prints "[Ad] shown" and reports it finished.
+// Stand-in for Unity Ads: initializing makes ads ready; showing one counts it, prints "[Ad] shown" and reports it finished once it has been on screen for Length seconds.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -31,7 +31,28 @@ namespace UnityEngine.Advertisements
             }
             ShownCount++;
             if (EngineHost.LogToConsole) Console.WriteLine("[Ad] shown");
-            callback?.Invoke(ShowResult.Finished);
+            AdScreen screen = new GameObject("[Ad]").AddComponent<AdScreen>();
+            screen.end = Time.unscaledTime + Length;
+            screen.callback = callback;
+        }
+
+        /// <summary>Host-facing: how long an ad stays on screen, in unscaled seconds.</summary>
+        public static float Length = 3f;
+
+        /// <summary>The ad on screen: it reports finished once it has lasted Length.</summary>
+        class AdScreen : MonoBehaviour
+        {
+            internal float end;
+            internal Action<ShowResult> callback;
+
+            void Awake() { DontDestroyOnLoad(gameObject); }
+
+            void Update()
+            {
+                if (Time.unscaledTime < end) return;
+                Destroy(gameObject);
+                callback?.Invoke(ShowResult.Finished);
+            }
         }
 
         /// <summary>Host-facing: back to not initialized, no ad shown.</summary>
