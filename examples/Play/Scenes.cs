@@ -14,6 +14,8 @@ namespace Play
     public static partial class Scenes
     {
         public const string Init = "Init", Menu = "Menu";
+        /// <summary>The level that asks the player to rate the game.</summary>
+        public const string RateLevel = "Level_W01_S05";
 
         /// <summary>Registers the Resources and the scenes (Init first, so it is build index 0).</summary>
         public static void Register()
@@ -22,7 +24,7 @@ namespace Play
             BuildPrefabs();
             EngineHost.RegisterScene(Init, BuildInit);
             EngineHost.RegisterScene(Menu, BuildMenu);
-            foreach (string level in GameConstantes.Levels) EngineHost.RegisterScene(level, BuildLevel);
+            foreach (string level in GameConstantes.Levels) EngineHost.RegisterScene(level, level == RateLevel ? () => { BuildLevel(); RatePrompt(); } : BuildLevel);
         }
 
         /// <summary>The first scene: the global singletons, and InitScene, which opens the menu.</summary>
@@ -87,15 +89,17 @@ namespace Play
             infosPanel.text = Txt(infos.transform, "Message", "");
             infosPanel.messages = new List<InfosPanel.Message>
             {
-                new InfosPanel.Message { key = "INFO_WELCOME", message = "Drag items from the inventory into the structures,\\nthen set them off." }
+                new InfosPanel.Message { key = "INFO_WELCOME", message = "Drag items from the inventory into the structures,\\nthen set them off." },
+                new InfosPanel.Message { key = "INFO_SETTINGS", message = "Music, effects, quality and language are in the settings." }
             };
-            Btn(infos.transform, "Close", () => infos.SetActive(false));
+            Btn(infos.transform, "Ok", infosPanel.Next);
             Button infosButton = Btn(home.transform, "Infos", () => infos.SetActive(true));
             InfosButton highlight = infosButton.gameObject.AddComponent<InfosButton>();
             highlight.text = Tmp(infosButton.transform, "InfosLabel", "i");
             highlight.normalGradient = Gradient("Normal");
             highlight.hightLightGradient = Gradient("Highlight");
             Contact contact = Ui("Contact", home.transform, typeof(Contact)).GetComponent<Contact>();
+            EngineHost.SetField(contact, "address", "contact@example.com");
             Btn(contact.transform, "Mail", contact.SendMail);
             infosPanel.startPanel = home;
             infosPanel.mailPanel = contact.gameObject;
@@ -183,6 +187,17 @@ namespace Play
                 starts.Add(start);
             }
             EngineHost.SetField(Node("ItemStarter", null, typeof(ItemStarter)).GetComponent<ItemStarter>(), "itemsStart", starts.ToArray());
+        }
+
+        /// <summary>The rating prompt: it hides the level UI until the player answers.</summary>
+        static void RatePrompt()
+        {
+            RateBehaviour rate = Ui("Rate", null, typeof(RateBehaviour)).GetComponent<RateBehaviour>();
+            GameObject panel = Panel(rate.transform, "RatePanel");
+            Tmp(panel.transform, "Question", "Enjoying the game? Rate it!");
+            Btn(panel.transform, "RateNow", () => rate.Rate(true));
+            Btn(panel.transform, "NoThanks", () => rate.Rate(false));
+            EngineHost.SetField(rate, "ratePanel", panel);
         }
 
         /// <summary>A breakable wooden block worth 10 points; loose blocks can also burn and take a clamp bomb.</summary>
