@@ -25,13 +25,14 @@ namespace Play
             foreach (string level in GameConstantes.Levels) EngineHost.RegisterScene(level, BuildLevel);
         }
 
-        /// <summary>The first scene: the global singletons, and InitScene, which opens the menu.</summary>
+        /// <summary>The first scene: the global singletons, and InitScene, which opens the menu behind its loading panel.</summary>
         static void BuildInit()
         {
             Node("IAPManager", null, typeof(IAPManager));
             Node("AdsBehaviour", null, typeof(AdsBehaviour));
             Node("ErrorManager", null, typeof(ErrorManager));
-            Node("Init", null, typeof(UIManager), typeof(InitScene));
+            GameObject init = Node("Init", null, typeof(UIManager), typeof(InitScene));
+            EngineHost.SetField(init.GetComponent<UIManager>(), "loadingPanel", LoadingScreen(init.transform));
         }
 
         static void BuildMenu()
