@@ -169,6 +169,7 @@ public class LevelDatas {
             if(PlayerDatas.Instance.TotalStar >= sceneInfos.PlayerTotalStarToUnlock) {
                 return true;
             }
+            return false;
         }
         else if(sceneInfos.SceneFinishNameToUnlock != null) { // Search Level's finish if exist
             return PlayerDatas.Instance.GetLevelsDataByLevelName(sceneInfos.SceneFinishNameToUnlock).IsFinish;
