@@ -165,6 +165,7 @@ public class ErrorManager : GameSingleton<ErrorManager> {
             this.logString = logString;
             this.stackTrace = stackTrace;
             this.type = type;
+            this.count = 1;
         }
     }
 }
