@@ -4,7 +4,7 @@ namespace WaterBuoyancy
 
     public static class ColliderUtils
     {
-        public static bool IsPointInsideCollider(Vector2 point, Collider2D collider, ref Bounds colliderBounds)
+        public static bool IsPointInsideCollider(Vector2 point, Collider collider, ref Bounds colliderBounds)
         {
             // The bounds diagonal is the widest span of the collider, so it limits how far the ray
             // has to reach.
