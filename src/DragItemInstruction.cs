@@ -63,7 +63,7 @@ public class DragItemInstruction : MonoBehaviour
         {
             touch = GameObject.Instantiate<GameObject>(TutoConstantes.TouchPrefab);
         }
-        touch.GetComponentInChildren<Image>().sprite = TutoConstantes.HandSprite;
+        touch.GetComponentInChildren<Image>(true).sprite = TutoConstantes.HandSprite;
         touch.transform.SetParent(GameObject.Find("LevelUI").transform, false);
         touch.transform.position = Inventory.Instance.GetSlotPosition(this.Item);
         touch.transform.rotation = Quaternion.Euler(0, 0, 20);
