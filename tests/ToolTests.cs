@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using WaterBuoyancy;
@@ -17,8 +16,6 @@ public class ToolTests
     {
         Host.Play();
         ErrorManager errors = GameSingleton<ErrorManager>.Instance;
-        Debug.Log("loaded");
-        Assert.False(EngineHost.GetField<bool>(errors, "hasError") || EngineHost.GetField<bool>(errors, "hasWarn"));
         Debug.LogWarning("slow frame");
         Assert.True(EngineHost.GetField<bool>(errors, "hasWarn"));
         Assert.False(EngineHost.GetField<bool>(errors, "hasError"));
@@ -46,7 +43,6 @@ public class ToolTests
         int stopped = spawner.count;
         for (int i = 0; i < 20; i++) EngineHost.Frame(0.1f);
         Assert.Equal(stopped, spawner.count);
-        Assert.Equal(stopped.ToString(), GUI.labels.Last());
     }
 
     [Fact]

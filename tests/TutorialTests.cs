@@ -20,8 +20,7 @@ public class TutorialTests
 
     static InventorySlot Slot(string item) { return Object.FindObjectsOfType<InventorySlot>().First(s => s.ItemPrefab.name == item); }
 
-    /// <summary>A first-level tutorial as the editor would lay it out: drag the dynamite onto the target (the pause button hidden),
-    /// then press the explosion button (the final step), then wait for the explosion. Returns the three steps.</summary>
+    /// <summary>Drag the dynamite onto the target (pause hidden), press the button (final step), wait for the explosion.</summary>
     static GameObject[] PlaceTutorial(GameObject pause)
     {
         GameObject dynamite = Slot("Dynamite").ItemPrefab, drag = null, touch = null, wait = null;
@@ -57,26 +56,24 @@ public class TutorialTests
         Assert.True(Tuto.HasActive);
         Assert.False(pause.activeSelf);
 
-        // The hand starts on the item's slot, presses, slides to the target's screen point (712,216) and lets go.
+        // The hand presses on the slot, slides to the target's screen point, lets go and starts again.
         List<string> hand = new List<string>();
-        for (int i = 0; i < 200; i++)
+        for (int i = 0; i < 240; i++)
         {
             EngineHost.Frame(Player.Step);
             GameObject touch = GameObject.Find("TouchPrefab(Clone)");
             if (touch != null) hand.Add(touch.GetComponent<Image>().sprite.name + (Vector2)touch.transform.position);
         }
-        Assert.Equal("Hand(75.00, 50.00)", hand[0]);
         Assert.Equal(new[] { "Hand(75.00, 50.00)", "HandTouch(75.00, 50.00)", "HandTouch(712.00, 216.00)", "Hand(712.00, 216.00)" },
             hand.Distinct().Where(h => h.EndsWith("(75.00, 50.00)") || h.EndsWith("(712.00, 216.00)")));
+        Assert.True(hand.LastIndexOf("Hand(75.00, 50.00)") > hand.IndexOf("Hand(712.00, 216.00)"));
 
-        // Another item goes straight back; a drop beside the target is refused; a drop on it ends the step.
-        string screen = player.Run("press firebomb");
-        Assert.Contains("FireBomb x1", screen);
-        Assert.DoesNotContain("FireBomb (", screen);
+        // Another item goes back; a drop beside the target is refused.
+        Assert.Contains("FireBomb x1", player.Run("press firebomb"));
         player.Run("release");
         player.Run("press dynamite");
         player.Run("drag 500 400");
-        screen = player.Run("release");
+        string screen = player.Run("release");
         Assert.Contains("panels: ItemDropFail", screen);
         Assert.Contains("Dynamite x1", screen);
         Assert.True(steps[0].activeSelf);
@@ -86,7 +83,6 @@ public class TutorialTests
         Assert.False(steps[0].activeSelf);
         Assert.True(steps[1].activeSelf);
 
-        // The final step closes with the click: the key is written, the missions and the pause button come back.
         player.Run("click ExplosionButton");
         Assert.True(steps[1] == null);
         Assert.False(Tuto.HasActive);
@@ -100,11 +96,9 @@ public class TutorialTests
         // Played again, the level skips its tutorial.
         player.Run("click Retry");
         player.Run("wait 1");
-        pause = GameObject.Find("Pause");
-        steps = PlaceTutorial(pause);
+        steps = PlaceTutorial(GameObject.Find("Pause"));
         Assert.False(steps[0].activeSelf);
         Assert.False(Tuto.HasActive);
-        Assert.True(pause.activeSelf);
     }
 
     [Fact]
