@@ -236,6 +236,7 @@ public class MissionsManager : SceneSingleton<MissionsManager> {
       PlayerDatas.Instance.getCurrentLevel().Score,
       !forceFail && forceSuccess,
       false);
+    FBAnalyticsManager.SendLevelPlayedAnalitics(stat);
   }
 
   /// <summary>
@@ -249,6 +250,7 @@ public class MissionsManager : SceneSingleton<MissionsManager> {
       PlayerDatas.Instance.getCurrentLevel().Score,
       forceFail && !isInvokingFail,
       true);
+    FBAnalyticsManager.SendLevelPlayedAnalitics(stat);
   }
 
   public void OnDrawGizmos() {
