@@ -103,7 +103,7 @@ namespace Play
             Tmp(home.transform, "Version", "").gameObject.AddComponent<DisplayVersion>();
         }
 
-        /// <summary>One small level: a camera, a ground, three blocks under a wall of three bricks, the level UI, the missions and the starting items.</summary>
+        /// <summary>One small level: a camera, a ground, three blocks and, on the middle one, a wall (a column) of three bricks, the level UI, the missions and the starting items.</summary>
         static void BuildLevel()
         {
             GameObject camera = Node("Main Camera", null, typeof(Camera), typeof(CameraController), typeof(CameraShaker), typeof(ParallaxOption));
@@ -119,8 +119,8 @@ namespace Play
             ground.GetComponent<BoxCollider2D>().size = new Vector2(24f, 1f);
             for (int i = 0; i < 3; i++) Block("Block" + (i + 1), level.transform, new Vector2(2f + i, -2f), true);
             GameObject wall = Node("Wall", level.transform, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(VelocityHelper), typeof(Wall));
-            wall.transform.position = new Vector3(2f, -1f);
-            for (int i = 0; i < 3; i++) Block("Brick" + (i + 1), wall.transform, new Vector2(2f + i, -1f), false);
+            wall.transform.position = new Vector3(3f, -1f);
+            for (int i = 0; i < 3; i++) Block("Brick" + (i + 1), wall.transform, new Vector2(3f, -1f + i), false);
 
             GameObject canvas = Ui("LevelUI", null, typeof(LevelUIManager));
             ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
@@ -188,7 +188,11 @@ namespace Play
         /// <summary>A breakable wooden block worth 10 points; loose blocks can also burn and take a clamp bomb.</summary>
         static void Block(string name, Transform parent, Vector2 position, bool loose)
         {
-            GameObject block = Node(name, parent, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(Destructible), typeof(DisableOnBroke), typeof(AddScoreOnBroke));
+            GameObject block = Node(name, parent, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(Destructible));
+            // A burning block hands its fire on when it breaks, before DisableOnBroke turns it off.
+            if (loose) block.AddComponent<FireableDestructible>();
+            block.AddComponent<DisableOnBroke>();
+            block.AddComponent<AddScoreOnBroke>();
             block.transform.position = position;
             block.GetComponent<Rigidbody2D>().useAutoMass = true;
             BoxCollider2D box = block.GetComponent<BoxCollider2D>();
@@ -201,7 +205,6 @@ namespace Play
             AddScoreOnBroke score = block.GetComponent<AddScoreOnBroke>();
             EngineHost.SetField(score, "score", 10);
             EngineHost.SetField(score, "scorePop", true);
-            if (loose) block.AddComponent<FireableDestructible>();
         }
 
         static void ScoreBar(Transform parent)
