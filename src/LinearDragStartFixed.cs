@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class LinearDragStartFixed : MonoBehaviour
 {
-    SimpleTimer simpleTimer = new SimpleTimer(.5f);
+    SimpleTimer simpleTimer = new SimpleTimer(2f);
 
     // Use this for initialization
     void Awake()
