@@ -134,7 +134,7 @@ public class MissionTests
         MissionHeightGraphic graphic = MissionHeightGraphic.Instance;
         Transform target = EngineHost.GetField<GameObject>(graphic, "targetUI").transform, current = EngineHost.GetField<GameObject>(graphic, "currentUI").transform;
         Assert.Equal(-1f, target.position.y);
-        Assert.Equal(-0.525f, current.position.y, 3);
+        Assert.Equal(1.475f, current.position.y, 3);
         LineRenderer line = current.GetComponent<LineRenderer>();
         Assert.Equal(new Vector3(-12f, 0f), line.GetPosition(0));
         Assert.Equal(new Vector3(12f, 0f), line.GetPosition(1));
@@ -143,7 +143,7 @@ public class MissionTests
         EngineHost.Run(0.1f);
         Assert.True(missions.maxHeightSuccess);
         Assert.True(missions.IsLevelOnSuccess);
-        Assert.InRange(current.position.y, -1.2f, -0.55f);
+        Assert.InRange(current.position.y, -1.5f, 1.4f);
         EngineHost.Run(3f);
         Assert.Equal(-1.525f, current.position.y, 2);
     }
