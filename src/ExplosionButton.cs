@@ -41,6 +41,7 @@ public class ExplosionButton : MonoBehaviour {
         // Stays disabled while an item is being dragged.
         if (BaseItemBehaviour.ItemInScene.Count>0 && DragItemBehaviour.CurrentDrag == null)
         {
+            this.enable = false;
             for (int i = 0; i < BaseItemBehaviour.ItemInScene.Count; i++)
             {
                 if ((BaseItemBehaviour.ItemInScene[i].ItemActivationEnum == ItemActivationEnum.USER_INPUT) && !BaseItemBehaviour.ItemInScene[i].IsActivated)
