@@ -104,6 +104,7 @@ public class PurpleOrbBehaviour : BaseItemBehaviour
         spriteRenderer.enabled = false;
 
         isActivated = true;
+        IsActivated = true;
         rigidbody2D.velocity = Vector2.zero;
 
         // ON ACTIVE
