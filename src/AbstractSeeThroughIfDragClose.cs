@@ -46,8 +46,8 @@ public abstract class AbstractSeeThroughIfDragClose : MonoBehaviour
         else if (lerp > 0)
         {
             // With no drag, it fades back at 3 per second, about a third of a second from full.
-            SetColor(Color.Lerp(baseColor, alpha, lerp));
             lerp -= Time.deltaTime * 3;
+            SetColor(Color.Lerp(baseColor, alpha, lerp));
         }
     }
 
