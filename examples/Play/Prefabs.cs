@@ -126,9 +126,9 @@ namespace Play
                 Fields(item.AddComponent<ExploseOnBroke>(), "destructible", body, "pysicDamageRadius", Fields(new PhysicDamageRadius(), "damage", 80f, "range", 3f),
                     "fireBurstRadius", new FireBurstRadius(), "shockWave", Fields(new ShockWave(), "force", 3f, "range", 3f), "explosionEffect", Effect("Explosion", false),
                     "shakeForce", 1f, "explosionEffectSounds", Clips("explosion"));
-                GameObject button = Node("Button", item.transform, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(FixedJoint2D), typeof(ButtonBehaviour));
+                // The button's collider rides on the bomb's body (joints hold no force here), so an impact reaches it at the bomb's speed.
+                GameObject button = Node("Button", item.transform, typeof(BoxCollider2D), typeof(FixedJoint2D), typeof(ButtonBehaviour));
                 button.transform.localPosition = new Vector3(0f, -0.5f);
-                button.GetComponent<Rigidbody2D>().isKinematic = true;
                 button.GetComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.2f);
                 button.GetComponent<FixedJoint2D>().connectedBody = item.GetComponent<Rigidbody2D>();
                 return item;
@@ -150,6 +150,10 @@ namespace Play
                 item.GetComponent<BoxCollider2D>().size = new Vector2(1f, 0.8f);
                 item.GetComponent<Rigidbody2D>().mass = 10f;
                 EngineHost.SetField(item.GetComponent<WeightBehaviour>(), "sounds", Clips("weight-hit"));
+                FallingPreview preview = item.AddComponent<FallingPreview>();
+                preview.LineRenderer = Node("Line", item.transform, typeof(LineRenderer)).GetComponent<LineRenderer>();
+                preview.Ghost = Node("Ghost", item.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+                preview.Ghost.sprite = Art("WeightGhost");
                 return item;
             }));
         }

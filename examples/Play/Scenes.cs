@@ -3,6 +3,7 @@
 // every name in GameConstantes.Levels. Objects are made dormant; the game's Awake/OnEnable run when a
 // builder returns.
 using System.Collections.Generic;
+using Anima2D;
 using EZCameraShake;
 using PlanarMeshGenerator;
 using TMPro;
@@ -103,7 +104,7 @@ namespace Play
             Tmp(home.transform, "Version", "").gameObject.AddComponent<DisplayVersion>();
         }
 
-        /// <summary>One small level: a camera, a ground, three blocks under a wall of three bricks, the level UI, the missions and the starting items.</summary>
+        /// <summary>One small level: a camera, a ground, three blocks under a wall of three bricks, a bush and a tree in front, the level UI, the missions and the starting items.</summary>
         static void BuildLevel()
         {
             GameObject camera = Node("Main Camera", null, typeof(Camera), typeof(CameraController), typeof(CameraShaker), typeof(ParallaxOption));
@@ -115,12 +116,15 @@ namespace Play
             EngineHost.SetField(level.GetComponent<LevelContainer>(), "levelSize", new LevelSize { Left = -12f, Right = 12f, Top = 10f, Bottom = -6f });
             GameObject ground = Node("Ground", level.transform, typeof(MeshGenerator), typeof(MeshRenderer), typeof(BoxCollider2D), typeof(Ground));
             ground.tag = Ground.Tag;
+            ground.layer = 31; // the blast layer: PhysicDamageRadius's linecasts stop at the ground
             ground.transform.position = new Vector3(0f, -3f);
             ground.GetComponent<BoxCollider2D>().size = new Vector2(24f, 1f);
             for (int i = 0; i < 3; i++) Block("Block" + (i + 1), level.transform, new Vector2(2f + i, -2f), true);
             GameObject wall = Node("Wall", level.transform, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(VelocityHelper), typeof(Wall));
             wall.transform.position = new Vector3(2f, -1f);
             for (int i = 0; i < 3; i++) Block("Brick" + (i + 1), wall.transform, new Vector2(2f + i, -1f), false);
+            Node("Bush", level.transform, typeof(SpriteRenderer), typeof(SeeThroughIfDragClose)).transform.position = new Vector3(-3f, -2f);
+            Node("Tree", level.transform, typeof(SpriteMeshInstance), typeof(SeeThroughIfDragCloseAnima2D)).transform.position = new Vector3(-5f, -1.5f);
 
             GameObject canvas = Ui("LevelUI", null, typeof(LevelUIManager));
             ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
@@ -135,6 +139,9 @@ namespace Play
             explosion.GetComponent<Button>().onClick.AddListener(explosion.GetComponent<ExplosionButton>().Click);
             ScoreBar(inGame.transform);
             Ui("Inventory", inGame.transform, typeof(Inventory));
+            GameObject zoom = Ui("ZoomPreview", inGame.transform, typeof(ZoomCameraController));
+            Ui("Panel", zoom.transform, typeof(Image));
+            Node("Camera", zoom.transform, typeof(Camera), typeof(TouchZoom)).GetComponent<TouchZoom>().AutoZoomMagnitude = 0.1f;
             Ui("ItemDropFail", inGame.transform, typeof(Image), typeof(ItemDropFailBehaviour));
             Ui("MissionsUI", inGame.transform, typeof(MissionUI));
 
