@@ -105,7 +105,7 @@ public class DragTests
         Inventory.AddItems(bomb.gameObject, 1);
         player.Run("press clampbomb");
         player.Run("drag Block1");
-        Assert.Contains("panels: ItemDropFail", player.Run("release"));
+        Assert.Contains("ClampBomb x1", player.Run("release"));
     }
 
     [Fact]
