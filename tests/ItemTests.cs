@@ -72,7 +72,7 @@ public class ItemTests
         Place(player, "firebomb", "600 300");
         player.Run("click ExplosionButton");
         FireBombBehaviour bomb = Item<FireBombBehaviour>();
-        while (bomb.gameObject.activeSelf) EngineHost.Frame(Player.Step);
+        for (int i = 0; i < 200 && bomb.gameObject.activeSelf; i++) EngineHost.Frame(Player.Step);
         Assert.True(Block("Block1").GetComponent<FireableDestructible>().IsOnFire());
         Assert.False(Block("Block2").GetComponent<FireableDestructible>().IsOnFire());
         Assert.Contains("fire-explosion", player.Screen());
