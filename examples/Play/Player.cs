@@ -306,7 +306,7 @@ namespace Play
             List<string> panels = new List<string>(), texts = new List<string>(), buttons = new List<string>(), sliders = new List<string>();
             foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
             {
-                if ((go.name.EndsWith("Panel") || go.GetComponent<ItemDropFailBehaviour>() != null) && Shown(go)) panels.Add(go.name);
+                if ((go.name.EndsWith("Panel") || go.GetComponent<ItemDropFailBehaviour>() != null) && Shown(go)) panels.Add(go.name == "Panel" ? go.transform.parent.name : go.name);
             }
             foreach (Graphic graphic in Object.FindObjectsOfType<Graphic>())
             {
