@@ -119,8 +119,8 @@ public class DragTests
         Assert.Equal(15f, weight.transform.position.y, 1);
         FallingPreview preview = weight.GetComponent<FallingPreview>();
         Assert.True(preview.Ghost.gameObject.activeSelf && preview.LineRenderer.gameObject.activeSelf);
-        Assert.Equal(-0.5f, preview.Ghost.transform.position.y, 2);
-        Assert.Equal(-0.5f, weight.DragItemBehaviour.TargetWorldPosition.y, 2);
+        Assert.Equal(1.5f, preview.Ghost.transform.position.y, 2);
+        Assert.Equal(1.5f, weight.DragItemBehaviour.TargetWorldPosition.y, 2);
 
         player.Run("release");
         Assert.False(preview.Ghost.gameObject.activeSelf);
