@@ -14,16 +14,7 @@ static class Demo
 {
     const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Static;
 
-    /// <summary>examples/Play on level 1; the static pools are forgotten, as in a new run.</summary>
-    public static Player Level()
-    {
-        typeof(FireableDestructible).GetField("fireEffectPool", Hidden).SetValue(null, null);
-        typeof(Magma).GetField("splashPool", Hidden).SetValue(null, null);
-        Player player = Host.Play();
-        player.Run("click level 1");
-        player.Run("wait 1");
-        return player;
-    }
+    public static Player Level() { return Host.Level(); }
 
     public static T Get<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
 

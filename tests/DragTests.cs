@@ -5,14 +5,7 @@ using Xunit;
 
 public class DragTests
 {
-    /// <summary>examples/Play on level 1, its inventory stocked.</summary>
-    internal static Player Level()
-    {
-        Player player = Host.Play();
-        player.Run("click level 1");
-        player.Run("wait 1");
-        return player;
-    }
+    internal static Player Level() { return Host.Level(); }
 
     internal static T Item<T>() where T : Component { return Object.FindObjectOfType<T>(); }
 

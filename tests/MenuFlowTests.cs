@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.Reflection;
 using Play;
 using SmartLocalization;
 using UnityEngine;
@@ -18,12 +17,7 @@ public class MenuFlowTests
         data.IsFinish = true;
     }
 
-    /// <summary>Host.Play, with PauseManager's once-only scene-load hook forgotten as a new process would.</summary>
-    static Player Play()
-    {
-        typeof(PauseManager).GetField("sceneLoadedTrigger", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        return Host.Play();
-    }
+    static Player Play() { return Host.Play(); }
 
     static string MenuMusic()
     {

@@ -11,13 +11,7 @@ using Object = UnityEngine.Object;
 static class MissionLevel
 {
     /// <summary>Level 1 opened from the menu.</summary>
-    public static Player Open()
-    {
-        Player player = Host.Play();
-        player.Run("click level 1");
-        player.Run("wait 1");
-        return player;
-    }
+    public static Player Open() { return Host.Level(); }
 
     /// <summary>Level 1 loaded with only its first starting item (the dynamite) in stock.</summary>
     public static Player OpenWithDynamiteOnly()

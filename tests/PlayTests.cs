@@ -19,8 +19,7 @@ public class PlayTests
         Assert.Contains("panels: SuccessPanel", end);
         Assert.Contains("Score \"Score: 60\"", end);
 
-        Host.Restart();
-        player = Player.Start(UnityEngine.Application.persistentDataPath);
+        player = Host.Again();
         Assert.Contains("1:3* 2:0* 3:#", player.Screen());
     }
 }

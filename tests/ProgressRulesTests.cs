@@ -10,11 +10,7 @@ public class ProgressRulesTests
 
     static LevelDatas Level(string name) => PlayerDatas.Instance.GetLevelsDataByLevelName(name);
 
-    static Player NewRun()
-    {
-        Host.Restart();
-        return Player.Start(Application.persistentDataPath);
-    }
+    static Player NewRun() { return Host.Again(); }
 
     [Fact]
     public void ResetTutosAndResetGameClearTheirKeysAndProgressForTheNextRunToo()

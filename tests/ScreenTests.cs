@@ -8,13 +8,7 @@ using Object = UnityEngine.Object;
 
 public class ScreenTests
 {
-    static Player Level()
-    {
-        Player player = Host.Play();
-        player.Run("click level 1");
-        player.Run("wait 1");
-        return player;
-    }
+    static Player Level() { return Host.Level(); }
 
     static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 1e-4f, actual.ToString()); }
 

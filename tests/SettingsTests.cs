@@ -1,38 +1,14 @@
-using System.Reflection;
 using Play;
 using UnityEngine;
-using UnityEngine.Advertisements;
-using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>examples/Play on a fresh or the same data folder, with the outside services as a new run finds them.</summary>
 static class SettingsHost
 {
-    public static Player Play()
-    {
-        Services();
-        return Host.Play();
-    }
+    public static Player Play() { return Host.Play(); }
 
-    public static Player Again()
-    {
-        Host.Restart();
-        Services();
-        return Player.Start(Application.persistentDataPath);
-    }
-
-    static void Services()
-    {
-        typeof(IAPManager).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        UnityPurchasing.Reset();
-        Advertisement.Reset();
-        RemoteSettings.Reset();
-        AudioSource.played.Clear();
-        EngineHost.IsDebugBuild = false;
-        EngineHost.Platform = RuntimePlatform.LinuxPlayer;
-        EngineHost.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-    }
+    public static Player Again() { return Host.Again(); }
 }
 
 public class SettingsTests
