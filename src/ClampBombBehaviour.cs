@@ -84,8 +84,13 @@ public class ClampBombBehaviour : BaseItemBehaviour
     /// </summary>
     private void ParentBroke(Destructible src)
     {
-        Activate();
-        clamped.onBrokeEvent -= ParentBroke;
+        src.onBrokeEvent -= ParentBroke;
+        // The clamped object may turn itself off as it breaks, this child with it: the bomb leaves
+        // it, back on, and goes off on its own.
+        transform.SetParent(null);
+        if (!IsActivated && !IsInvoking("Explode"))
+            Invoke("Explode", chainTimer);
+        IsActivated = true;
         clamped = null;
     }
 

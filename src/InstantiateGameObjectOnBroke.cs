@@ -44,7 +44,7 @@ public class InstantiateGameObjectOnBroke : MonoBehaviour
         {
             SpawnConfiguration spawnConfiguration = spawnConfigurations[i];
 
-            GameObject go = spawnConfiguration.ThePool.Spawn((Vector2)this.transform.position + spawnConfiguration.localPosition);
+            GameObject go = spawnConfiguration.ThePool.Spawn((Vector2)this.transform.position + spawnConfiguration.localPosition, Quaternion.Euler(0f, 0f, spawnConfiguration.zRotation));
             // Offsets are given in unrotated space; rotating around the owner by its z angle
             // places them as the owner is turned.
             go.transform.RotateAround(this.transform.position,new Vector3(0f, 0f, 1f),this.transform.eulerAngles.z);

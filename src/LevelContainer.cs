@@ -109,7 +109,8 @@ public class LevelContainer : MonoBehaviour {
 
     private void Disable(List<BaseItemBehaviour> itemInScene) {
         if (itemInScene != null) {
-            for (int i = 0; i < itemInScene.Count; i++) {
+            // Backwards: disabling an item removes it from this list.
+            for (int i = itemInScene.Count - 1; i >= 0; i--) {
                 BaseItemBehaviour tmp = itemInScene[i];
 
                 if (DragItemBehaviour.CurrentDrag == tmp.DragItemBehaviour) {

@@ -92,6 +92,7 @@ public class PurpleOrbBehaviour : BaseItemBehaviour
 
     protected override void Activate()
     {
+        ExplosionButton.OnClick -= Activate;
         if (!activableInScene.Contains(this))
         {
             activableInScene.Add(this);

@@ -164,9 +164,13 @@ public class DestructionTests
         Transform spawned = GameObject.Find("Piece(Clone)").transform;
         Assert.True(Vector3.Distance(at + Vector3.up, spawned.position) < 0.001f && spawned.GetComponent<Rigidbody2D>().velocity.Equals(crate.LastVelocity));
         Assert.Equal(at, GameObject.Find("Sparks(Clone)").transform.position);
+        Assert.Equal(90f, spawned.eulerAngles.z, 3);
+        spawned.gameObject.SetActive(false);
         Destructible lost = Block("Lost", new Vector2(-13f, 0f), edit);
         Run(1.1f);
         Assert.True(lost.IsBroked);
+        Assert.True(spawned.gameObject.activeSelf);
+        Assert.Equal(90f, spawned.eulerAngles.z, 3);
         Assert.Single(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "Sparks(Clone)");
 
         GameObject dust = Asset(() => new GameObject("Dust", typeof(Rigidbody2D), typeof(Destructible), typeof(AutoRecycle)));
@@ -265,11 +269,11 @@ public class DestructionTests
         Run(1.1f);
         Assert.False(wall.gameObject.activeSelf);
 
-        foreach (string command in new[] { "press dynamite", "drag 700 216", "release" }) player.Run(command);
-        GameObject dynamite = BaseItemBehaviour.ItemInScene[0].gameObject;
-        dynamite.transform.position = new Vector3(13f, 0f);
+        foreach (string command in new[] { "press dynamite", "drag 700 216", "release", "press firebomb", "drag 600 300", "release" }) player.Run(command);
+        GameObject dynamite = BaseItemBehaviour.ItemInScene[0].gameObject, firebomb = BaseItemBehaviour.ItemInScene[1].gameObject;
+        dynamite.transform.position = firebomb.transform.position = new Vector3(13f, 0f);
         Run(1.1f);
-        Assert.False(dynamite.activeSelf);
+        Assert.False(dynamite.activeSelf || firebomb.activeSelf);
     }
 
     [Fact]

@@ -83,6 +83,7 @@ public class ItemTests
     {
         Player player = Level();
         Destructible block1 = Block("Block1");
+        GameObject prefab = System.Array.Find(Object.FindObjectsOfType<InventorySlot>(), s => s.ItemPrefab.name == "ClampBomb").ItemPrefab;
         Place(player, "clampbomb", "Block1");
         player.Run("click ExplosionButton");
         Assert.False(block1.IsBroked);
@@ -90,6 +91,18 @@ public class ItemTests
         Assert.True(block1.IsBroked);
         Assert.Contains("clamp-explosion", screen);
         Assert.Matches(@"world: Block2 \S+, Block3 \S+, Brick1 \S+, Brick2 \S+, Brick3 \S+\n", screen);
+
+        // Its block broken by something else, a bomb leaves it and still goes off; the next from stock drops as usual.
+        Inventory.AddItems(prefab, 2);
+        Place(player, "clampbomb", "Block3");
+        ClampBombBehaviour bomb = Item<ClampBombBehaviour>();
+        bomb.transform.parent.GetComponent<Destructible>().Broke();
+        Assert.True(bomb.gameObject.activeInHierarchy && bomb.transform.parent == null);
+        Assert.Contains("clamp-explosion", player.Run("wait 0.2"));
+        Assert.False(bomb.gameObject.activeSelf);
+        player.Run("wait 1");
+        Place(player, "clampbomb", "Block3");
+        Assert.True(Item<ClampBombBehaviour>().DragItemBehaviour.IsDrop);
     }
 
     [Fact]
@@ -164,7 +177,9 @@ public class ItemTests
         player.Run("wait 0.5");
         Assert.False(dynamite.gameObject.activeSelf);
         Assert.InRange(block1.currentResistance, 1f, 9f);
-        player.Run("wait 0.7");
+        Place(player, "firebomb", "600 300");
+        player.Run("click ExplosionButton");
+        player.Run("wait 0.6");
         Assert.True(block1.IsBroked);
         Assert.False(block3.IsBroked);
         Assert.True(orb.gameObject.activeSelf);

@@ -13,13 +13,13 @@ static class MissionLevel
     /// <summary>Level 1 opened from the menu.</summary>
     public static Player Open() { return Host.Level(); }
 
-    /// <summary>Level 1 loaded with only its first starting item (the dynamite) in stock.</summary>
-    public static Player OpenWithDynamiteOnly()
+    /// <summary>Level 1 loaded with only this one of its starting items in stock.</summary>
+    public static Player OpenWithOnly(string item)
     {
         Player player = Host.Play();
         EngineHost.LoadScene("Level_W01_S01");
         ItemStarter starter = Object.FindObjectOfType<ItemStarter>();
-        EngineHost.SetField(starter, "itemsStart", EngineHost.GetField<ItemStarter.ItemStart[]>(starter, "itemsStart").Take(1).ToArray());
+        EngineHost.SetField(starter, "itemsStart", EngineHost.GetField<ItemStarter.ItemStart[]>(starter, "itemsStart").Where(start => start.Item.name == item).ToArray());
         player.Run("wait 0.5");
         return player;
     }
@@ -115,6 +115,19 @@ public class MissionTests
     }
 
     [Fact]
+    public void LevelIsNotOverWhileAnItemFromTheInventoryStillMoves()
+    {
+        Player player = MissionLevel.OpenWithOnly("DropBomb");
+        player.Run("wait 5");
+        foreach (string command in new[] { "press dropbomb", "drag 600 300", "release", "wait 0.5" }) player.Run(command);
+        Rigidbody2D bomb = Object.FindObjectOfType<DropBombBehaviour>().GetComponent<Rigidbody2D>();
+        Assert.True(bomb.velocity.sqrMagnitude > 0.1f);
+        Assert.False(MissionsManager.Instance.IsLevelOver);
+        MissionLevel.Until(() => MissionsManager.Instance.IsLevelOver);
+        Assert.True(bomb.velocity.sqrMagnitude <= 0.1f);
+    }
+
+    [Fact]
     public void MaxHeightMissionFailsWhileABlockStandsAboveItsLine()
     {
         MissionLevel.Open();
@@ -181,7 +194,7 @@ public class MissionTests
     public void LevelWithNothingLeftToDoEndsInAFailWhileTheHeightGoalIsMissed()
     {
         FirebaseAnalytics.Logged.Clear();
-        Player player = MissionLevel.OpenWithDynamiteOnly();
+        Player player = MissionLevel.OpenWithOnly("Dynamite");
         MissionLevel.Missions(0, maxHeight: -0.5f);
         player.Run("press dynamite");
         player.Run("drag 100 216");

@@ -23,6 +23,8 @@ namespace Play
         {
             RegisterResources();
             BuildPrefabs();
+            // The project's Script Execution Order: the level end reads what every moving body's Update reported this frame.
+            EngineHost.SetExecutionOrder(typeof(MissionsManager), 100);
             EngineHost.RegisterScene(Init, BuildInit);
             EngineHost.RegisterScene(Menu, BuildMenu);
             foreach (string level in GameConstantes.Levels) EngineHost.RegisterScene(level, level == RateLevel ? () => { BuildLevel(); RatePrompt(); } : BuildLevel);
