@@ -85,8 +85,8 @@ public class ClampBombBehaviour : BaseItemBehaviour
     private void ParentBroke(Destructible src)
     {
         src.onBrokeEvent -= ParentBroke;
-        // The clamped object may turn itself off as it breaks, this child with it: the bomb leaves
-        // it, back on, and goes off on its own.
+        // The clamped object may turn itself off as it breaks, and this child with it: leaving it
+        // turns the bomb back on, and it goes off on its own.
         transform.SetParent(null);
         if (!IsActivated && !IsInvoking("Explode"))
             Invoke("Explode", chainTimer);
