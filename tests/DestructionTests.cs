@@ -269,7 +269,8 @@ public class DestructionTests
         Run(1.1f);
         Assert.False(wall.gameObject.activeSelf);
 
-        foreach (string command in new[] { "press dynamite", "drag 700 216", "release", "press firebomb", "drag 600 300", "release" }) player.Run(command);
+        DragTests.Place(player, "dynamite", "700 216");
+        DragTests.Place(player, "firebomb", "600 300");
         GameObject dynamite = BaseItemBehaviour.ItemInScene[0].gameObject, firebomb = BaseItemBehaviour.ItemInScene[1].gameObject;
         dynamite.transform.position = firebomb.transform.position = new Vector3(13f, 0f);
         Run(1.1f);

@@ -119,7 +119,8 @@ public class MissionTests
     {
         Player player = MissionLevel.OpenWithOnly("DropBomb");
         player.Run("wait 5");
-        foreach (string command in new[] { "press dropbomb", "drag 600 300", "release", "wait 0.5" }) player.Run(command);
+        DragTests.Place(player, "dropbomb", "600 300");
+        player.Run("wait 0.5");
         Rigidbody2D bomb = Object.FindObjectOfType<DropBombBehaviour>().GetComponent<Rigidbody2D>();
         Assert.True(bomb.velocity.sqrMagnitude > 0.1f);
         Assert.False(MissionsManager.Instance.IsLevelOver);
