@@ -26,8 +26,11 @@ public class AddScoreOnBroke : MonoBehaviour {
       return;
     }
     destructilbe = GetComponent<Destructible>();
-    if (destructilbe == null && Debug.isDebugBuild) {
-      Debug.LogWarning("Component is null. Did you forget to set the Component2D ?");
+    if (destructilbe == null) {
+      if (Debug.isDebugBuild) {
+        Debug.LogWarning("Component is null. Did you forget to set the Component2D ?");
+      }
+      return;
     }
     destructilbe.onBrokeEvent += delegate(Destructible source) 
     {

@@ -83,6 +83,7 @@ public class AdsBehaviour : GameSingleton<AdsBehaviour> {
   void OnDisable() {
     if (GameSingleton<IAPManager>.HasInstance && GameSingleton<IAPManager>.Instance.HasNoAdsReceip) {
       SceneManager.sceneLoaded -= SceneLoad;
+      RemoteSettings.Updated -= HandleRemoteUpdate;
     } else {
       Application.Quit();
     }

@@ -52,14 +52,14 @@ public class ButtonBehaviour : MonoBehaviour {
             // its initial value. At half of ActivationForce it sits midway toward
             // LocalPositionActivation.
             calculatePosition.y = Mathf.Lerp(LocalPositionActivation, initialPosition.y, Mathf.Clamp01((ActivationForce - reactionForceY) / ActivationForce));
-            joint.connectedAnchor = Vector2.Lerp(joint.connectedAnchor, calculatePosition, Time.fixedTime);
+            joint.connectedAnchor = Vector2.Lerp(joint.connectedAnchor, calculatePosition, Time.fixedDeltaTime * 10);
         }
     }
 
     void OnCollisionEnter2D(Collision2D collision)
     {
         // Impact speed is compared against the same threshold as the resting force.
-        if (Mathf.Abs(collision.relativeVelocity.y) >= ActivationForce && onPressedEvent != null)
+        if (!pressed && Mathf.Abs(collision.relativeVelocity.y) >= ActivationForce && onPressedEvent != null)
             Press();
         colliderCount++;
     }

@@ -47,8 +47,9 @@ public class ChangeCulture : MonoBehaviour
     public void PreviousCulure()
     {
         int index = supportedLanguges.IndexOf(LanguageManager.Instance.CurrentlyLoadedCulture);
-        // Wraps from the first language to the last.
-        if (index == 0)
+        // Wraps from the first language to the last. If the current culture is not in the list,
+        // IndexOf gives -1 and this selects the last.
+        if (index <= 0)
         {
             index = supportedLanguges.Count - 1;
         }

@@ -30,6 +30,8 @@ public class ChangeSpriteWithResistance : MonoBehaviour {
   private float initResistance;
   private SpriteRenderer spriteRenderer;
   private float lastResistance;
+  private Sprite initSprite;
+  private Material initMaterial;
 
   [SerializeField]
   Material spriteDefault;
@@ -41,6 +43,8 @@ public class ChangeSpriteWithResistance : MonoBehaviour {
     destructible = GetComponent<Destructible>();
     initResistance = destructible.materialProperties.Resistance;
     lastResistance = destructible.materialProperties.Resistance;
+    initSprite = spriteRenderer.sprite;
+    initMaterial = spriteRenderer.material;
   }
 
   void OnEnable() {
@@ -54,6 +58,9 @@ public class ChangeSpriteWithResistance : MonoBehaviour {
       });
 
     lastResistance = initResistance;
+    // A reused object starts undamaged, with its first sprite and material.
+    spriteRenderer.sprite = initSprite;
+    spriteRenderer.material = initMaterial;
   }
 
   void Update() {

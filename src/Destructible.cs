@@ -199,7 +199,7 @@ public class Destructible : MonoBehaviour, ICollisionHelper
         // Registration must be mirrored by PhysicHelper.Remove in OnDisable.
         PhysicHelper.ShareInfos(this);
 
-        this.lastRotation = this.transform.rotation.z;
+        this.lastRotation = this.transform.eulerAngles.z;
     }
 
     public void OnDisable()
@@ -224,8 +224,8 @@ public class Destructible : MonoBehaviour, ICollisionHelper
                 break;
         }
 
-        // Resets to the full material value, not scaled by initialResistance as Awake does.
-        this.currentResistance = this.initResistance;
+        // Resets to the material value scaled by initialResistance, as Awake does.
+        this.currentResistance = this.initResistance * this.initialResistance;
     }
 
     public void OnCollisionEnter2D(Collision2D collision)
@@ -342,13 +342,13 @@ public class Destructible : MonoBehaviour, ICollisionHelper
         if (!this.rigidbody2D.isKinematic && component2DType != Component2DType.DUST)
         {
             // Dust is excluded so loose particles never keep the game waiting for motion to stop.
-            if (this.rigidbody2D.velocity.sqrMagnitude > 0.1f || Mathf.Abs(lastRotation - this.transform.rotation.z) > 2f)
+            if (this.rigidbody2D.velocity.sqrMagnitude > 0.1f || Mathf.Abs(Mathf.DeltaAngle(lastRotation, this.transform.eulerAngles.z)) > 2f)
             {
                 MissionsManager.SomeThingIsMoving = true;
             }
         }
 
-        this.lastRotation = this.transform.rotation.z;
+        this.lastRotation = this.transform.eulerAngles.z;
     }
 
     public void LateUpdate()

@@ -136,9 +136,7 @@ public class DragItemBehaviour : MonoBehaviour, IBeginDragHandler, IDragHandler,
 
    public void OnDrag(PointerEventData eventData)
    {
-      // Reads the first touch directly, so this path assumes a touch device with at least one
-      // active touch.
-      DragFromScreenPosition(Input.touches[0].position);
+      DragFromScreenPosition(eventData.position);
    }
 
    public void DragFromScreenPosition(Vector2 screenPosition)
@@ -334,8 +332,9 @@ public class DragItemBehaviour : MonoBehaviour, IBeginDragHandler, IDragHandler,
 
       switch (ConditionForDrop)
       {
-         // With NONE, IsPositionValide keeps its previous value.
+         // With NONE, any place outside the inventory is valid.
          case PositionValideCondition.NONE:
+            IsPositionValide = true;
             break;
          case PositionValideCondition.NO_COLLIDER:
             Collider2D colliderAtUs = null;
@@ -353,7 +352,7 @@ public class DragItemBehaviour : MonoBehaviour, IBeginDragHandler, IDragHandler,
                   BoxCollider2D box2D = (BoxCollider2D)comp;
                   // Any collider in the box fails the check; this item's own colliders are
                   // disabled while dragging, so they are not hit.
-                  colliderAtUs = Physics2D.OverlapBox((Vector2)box2D.transform.position + box2D.offset, box2D.size, box2D.transform.rotation.z);
+                  colliderAtUs = Physics2D.OverlapBox((Vector2)box2D.transform.position + box2D.offset, box2D.size, box2D.transform.eulerAngles.z);
                }
                else if (comp is CircleCollider2D)
                {

@@ -158,7 +158,8 @@ public class DragItemInstruction : MonoBehaviour
             }
             HighlightUtil.Instance.MonoHighLight.SetValideState(valide);
 
-            this.touch.SetActive(false);
+            if (touch != null)
+                this.touch.SetActive(false);
             return;
         }
 

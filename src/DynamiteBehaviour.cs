@@ -41,13 +41,14 @@ public class DynamiteBehaviour : BaseItemBehaviour, IFireable {
    protected override void OnDisable()
    {
       base.OnDisable();
-      // Pooled objects are reused, so draggability, the fuse timer and fire registration are reset
-      // here.
+      // Pooled objects are reused, so draggability, the fuse timer, the fire flag and fire
+      // registration are reset here.
       DragItemBehaviour.IsDraggable = true;
 
       if (fireWickEffectInstance != null)
          fireWickEffectInstance.SetActive(false);
       timer = null;
+      onFire = false;
 
       FireUtil.Fireables.Remove(this);
    }

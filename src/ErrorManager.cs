@@ -22,6 +22,7 @@ public class ErrorManager : GameSingleton<ErrorManager> {
 
     void OnDisable() {
         Application.logMessageReceived -= HandleLog;
+        Destroy(warnBackground);
     }
 
     void HandleLog(string logString, string stackTrace, LogType type) {

@@ -103,12 +103,15 @@ public class FallingPreview : MonoBehaviour
          {
             if (Physics2D.RaycastNonAlloc((Vector2)transform.position + raycastStart, Vector2.down, hitPoint) > 0)
             {
+               // Hits come nearest first; each of this item's own colliders moves on to the next
+               // hit, and the scan starts over.
                RaycastHit2D hit = hitPoint[0];
-               for (int i = 0; i < myColliders.Length; i++)
+               for (int i = 0, h = 0; i < myColliders.Length; i++)
                {
                   if (hit.collider == myColliders[i])
                   {
-                     hit = hitPoint[i + 1];
+                     hit = hitPoint[++h];
+                     i = -1;
                   }
                }
 

@@ -74,6 +74,7 @@ public class FireBombBehaviour : BaseItemBehaviour, IFireable {
         if (fireWickEffectInstance != null)
             fireWickEffectInstance.SetActive(false);
         timer = null;
+        onFire = false;
 
         FireUtil.Fireables.Remove(this);
     }

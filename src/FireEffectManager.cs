@@ -19,8 +19,13 @@ public class FireEffectManager : GameSingleton<FireEffectManager>
         for (int i = list.Count - 1; i >= 0; i--)
         {
             var ps = list[i];
-            
-            if (!ps.gameObject.activeInHierarchy || ps.particleCount == 0)
+
+            // A fire effect destroyed with its scene is only dropped from the list.
+            if (ps == null)
+            {
+                list.RemoveAt(i);
+            }
+            else if (!ps.gameObject.activeInHierarchy || ps.particleCount == 0)
             {
                 ps.gameObject.SetActive(false);
                 list.Remove(ps);

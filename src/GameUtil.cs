@@ -31,7 +31,7 @@ public static class GameUtil
 	}
 
 	public static float KineticEnergy (Rigidbody2D rb) {
-		return 0.5f * rb.mass * Mathf.Pow(rb.velocity.sqrMagnitude, 4f);
+		return 0.5f * rb.mass * rb.velocity.sqrMagnitude;
 	}
 
 	public static List<Destructible> FindDestructibleInRadius (Vector2 center, float radius, bool ignoreUnbreakable)

@@ -29,8 +29,7 @@ public class InventorySlot : MonoBehaviour, IPointerDownHandler
         set
         {
             countItem = value;
-            // Negative counts clamp to zero, so the extra decrement in OnPointerDown on an empty
-            // slot still shows "x0".
+            // Negative counts clamp to zero.
             if (countItem < 0) countItem = 0;
 
             text.text = "x" + countItem;
@@ -88,6 +87,10 @@ public class InventorySlot : MonoBehaviour, IPointerDownHandler
     public void OnPointerDown(PointerEventData eventData)
     {
         if (Debug.isDebugBuild) Debug.Log("InventorySlot - OnPointerDown");
+
+        // A slot shown at zero while another drag is in progress has nothing to give.
+        if (countItem == 0)
+            return;
 
         fixDrag = true;
 

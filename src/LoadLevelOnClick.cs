@@ -34,7 +34,7 @@ public class LoadLevelOnClick : UIManager, IPointerDownHandler, IPointerExitHand
         this.level = level;
         this.levelLock = levelLock;
         text.text = level.stageIndex.ToString();
-        // The Animator is cached here, so LoadLevel depends on SetLevel having run first.
+        // The Animator is cached here; LoadLevel fetches it when SetLevel has not run.
         animator = GetComponent<Animator>();
 
         if (levelLock)
@@ -79,6 +79,8 @@ public class LoadLevelOnClick : UIManager, IPointerDownHandler, IPointerExitHand
         else
         {
             SoundFXManager.PlayOneShot(soundLock);
+            if (animator == null)
+                animator = GetComponent<Animator>();
             animator.Play("LoadLevelLock");
         }
     }

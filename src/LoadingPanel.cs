@@ -47,7 +47,7 @@ public class LoadingPanel : MonoBehaviour
         {
             Slider.value = loadingOperation.progress;
             // Progress is a 0..1 value shown as a percentage, for example 0.5 gives "50%".
-            progressText.text = (loadingOperation.progress * 100f).ToString("##") + "%";
+            progressText.text = (loadingOperation.progress * 100f).ToString("0") + "%";
         }
     }
 

@@ -14,9 +14,9 @@ public class Magma : MonoBehaviour
     void Awake()
     {
         var collider = GetComponent<BoxCollider2D>();
-        // With y 3, offset 0 and height 4 this gives 1; this line is where bubbles spawn and the
-        // depth reference for fire and damage.
-        yPosition = transform.position.y - (collider.offset.y + collider.size.y / 2f);
+        // The top of the box: with y 3, offset 0 and height 4 this gives 5; this line is where
+        // bubbles spawn and the depth reference for fire and damage.
+        yPosition = transform.position.y + collider.offset.y + collider.size.y / 2f;
 
         // The pool is static, so every Magma shares it; only the first Awake fetches it and caps
         // it at 15.

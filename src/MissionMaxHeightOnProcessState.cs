@@ -18,7 +18,7 @@ public class MissionMaxHeightOnProcessState : AbstractMissionState, IMissionStat
     public void UpdateState()
     {
         // PASSAGE EN SUCCESS
-		if (((MissionMaxHeightPattern)pattern).maxHeight >  ((MissionMaxHeightPattern)pattern).CurrentMaxHeight)
+		if (((MissionMaxHeightPattern)pattern).maxHeight >= ((MissionMaxHeightPattern)pattern).CurrentMaxHeight)
         {
             pattern.currentState = new MissionMaxHeightOnSuccessState((MissionMaxHeightPattern)pattern);
         }

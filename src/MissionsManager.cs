@@ -112,7 +112,7 @@ public class MissionsManager : SceneSingleton<MissionsManager> {
       return;
     }
 
-    if (!forceFail || !forceSuccess) {
+    if (!forceFail && !forceSuccess) {
       MissionsUpdate();
     }
 

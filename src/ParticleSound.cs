@@ -20,6 +20,12 @@ public class ParticleSound : MonoBehaviour
         // Read every frame so looping sounds pick up the effects volume setting immediately.
         audioSource.volume = SoundFXManager.Volume;
     }
+
+    void OnDestroy()
+    {
+        PauseManager.onPause -= OnPause;
+        PauseManager.onResume -= OnResume;
+    }
     #endregion
 
     #region private

@@ -7,9 +7,9 @@ public class PersistenceUtil<T> {
     static BinaryFormatter binaryFormatter = new BinaryFormatter();
 
     public static void Save(T persistable, string fileName) {
-        FileStream file = File.OpenWrite(Application.persistentDataPath + "/" + fileName);
-        binaryFormatter.Serialize(file, persistable);
-        file.Close();
+        using (FileStream file = File.OpenWrite(Application.persistentDataPath + "/" + fileName)) {
+            binaryFormatter.Serialize(file, persistable);
+        }
 
         if (Debug.isDebugBuild) {
             Debug.Log("PersistenceUtil - Save - persistable : " + persistable.ToString() + " to file \"" + fileName + "\"");
@@ -17,9 +17,9 @@ public class PersistenceUtil<T> {
     }
 
     public static void SaveToAssets(T persistable, string path, string fileName) {
-        FileStream file = File.OpenWrite(Application.dataPath + "/" + path + fileName);
-        binaryFormatter.Serialize(file, persistable);
-        file.Close();
+        using (FileStream file = File.OpenWrite(Application.dataPath + "/" + path + fileName)) {
+            binaryFormatter.Serialize(file, persistable);
+        }
 
         if (Debug.isDebugBuild) {
             Debug.Log("PersistenceUtil - Save - persistable : " + persistable.ToString() + " to file " + path + "\"" + fileName);
@@ -28,11 +28,9 @@ public class PersistenceUtil<T> {
 
     public static T Load(string fileName) {
         if (File.Exists(Application.persistentDataPath + "/" + fileName)) {
-            FileStream file = File.OpenRead(Application.persistentDataPath + "/" + fileName);
-            T result = (T)binaryFormatter.Deserialize(file);
-            file.Close();
-
-            return result;
+            using (FileStream file = File.OpenRead(Application.persistentDataPath + "/" + fileName)) {
+                return (T)binaryFormatter.Deserialize(file);
+            }
         }
 
         return default(T);
@@ -50,7 +48,7 @@ public class PersistenceUtil<T> {
                 return result;
             }
         }
-        catch (SerializationException se) {
+        catch (System.Exception se) when (se is SerializationException || se is System.InvalidCastException) {
             Debug.LogException(se);
             if (file != null) {
                 file.Close();

@@ -80,9 +80,11 @@ public class PhysicDamageRadius
             float forceWithoutLineCast = GameUtil.CalculateExplosionForce(pointA, damage, pointB, range);
             float force = forceWithoutLineCast;
             // The target's own colliders are disabled so its linecast does not count the target as
-            // a blocker.
+            // a blocker, and each goes back to the state it had.
+            bool[] wasEnabled = new bool[d.colliders2D.Length];
             for (int k = 0; k < d.colliders2D.Length; ++k)
             {
+                wasEnabled[k] = d.colliders2D[k].enabled;
                 d.colliders2D[k].enabled = false;
             }
             // The shared buffer keeps at most 20 hits; any further hits are not counted.
@@ -99,7 +101,7 @@ public class PhysicDamageRadius
             }
             for (int k = 0; k < d.colliders2D.Length; ++k)
             {
-                d.colliders2D[k].enabled = true;
+                d.colliders2D[k].enabled = wasEnabled[k];
             }
 
 

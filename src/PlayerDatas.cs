@@ -201,6 +201,12 @@ class PlayerDatas
     {
         get
         {
+            // Summed on each read, so resets and newly earned stars count at once.
+            totalStar = 0;
+            foreach (LevelDatas ls in levels)
+            {
+                totalStar += ls.MaxStar;
+            }
             return totalStar;
         }
     }

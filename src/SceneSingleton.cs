@@ -37,7 +37,7 @@ public abstract class SceneSingleton<C> : MonoBehaviour where C : SceneSingleton
         if (isActiveAndEnabled && SceneSingleton<C>.instance == null)
         {
             SceneSingleton<C>.instance = this.GetComponent<C>();
-        } else if (SceneSingleton<C>.instance.gameObject.GetInstanceID() != this.gameObject.GetInstanceID())
+        } else if (SceneSingleton<C>.instance != null && SceneSingleton<C>.instance.gameObject.GetInstanceID() != this.gameObject.GetInstanceID())
         {
             if (Debug.isDebugBuild)
             {
@@ -49,9 +49,11 @@ public abstract class SceneSingleton<C> : MonoBehaviour where C : SceneSingleton
 
     void OnDestroy()
     {
-        // Clears the slot even when the destroyed object is a rejected duplicate, so the next
-        // Instance call creates a fresh one.
-        SceneSingleton<C>.instance = null;
+        // Only the instance itself clears the slot; a rejected duplicate leaves it.
+        if (SceneSingleton<C>.instance == this)
+        {
+            SceneSingleton<C>.instance = null;
+        }
     }
 }
 

@@ -67,10 +67,10 @@ public class ShelfBracket : MonoBehaviour {
 		}
 		
 		
-		// Anchors use each side's local position, which is only relative to its wall when the
-		// brick sits inside one.
-		fixedJoint2D.anchor = firstConnected.transform.localPosition;
-		fixedJoint2D.connectedAnchor = secondConnected.transform.localPosition;
+		// Anchors are each side's place in its body: the brick's local position inside a wall,
+		// else the brick's own origin.
+		fixedJoint2D.anchor = w != null ? (Vector2)firstConnected.transform.localPosition : Vector2.zero;
+		fixedJoint2D.connectedAnchor = w2 != null ? (Vector2)secondConnected.transform.localPosition : Vector2.zero;
 		fixedJoint2D.autoConfigureConnectedAnchor = false;
 		
 		fixedJoint2D.enableCollision = false;

@@ -25,15 +25,15 @@ public class ShockWave
             Rigidbody2D r2d = cols[i].GetComponent<Rigidbody2D>();
             if (r2d != null)
             {
-                // A kinematic body passes the push to the Rigidbody2D returned by
-                // GetComponentInParent, if that one is not kinematic.
+                // A kinematic body passes the push to the nearest Rigidbody2D above it, if that one
+                // is not kinematic.
                 if (!r2d.isKinematic)
                 {
                     GameUtil.AddExplosionForce(r2d, force, position, range);
                 }
                 else
                 {
-                    Rigidbody2D parent = r2d.GetComponentInParent<Rigidbody2D>();
+                    Rigidbody2D parent = r2d.transform.parent != null ? r2d.transform.parent.GetComponentInParent<Rigidbody2D>() : null;
                     if (parent != null && !parent.isKinematic)
                     {
                         GameUtil.AddExplosionForce(parent, force, position, range);

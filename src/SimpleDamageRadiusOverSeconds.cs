@@ -36,8 +36,8 @@ public class SimpleDamageRadiusOverSeconds
 
     public void Update()
     {
-        // Loops while IsTime returns true, so several ticks can land in one frame.
-        while(timer.IsTime())
+        // At most one tick a frame; IsTime keeps the overshoot, so later frames catch up.
+        if(timer.IsTime())
         {
             DoSimpleDamage();
         }

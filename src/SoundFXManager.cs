@@ -41,6 +41,7 @@ public class SoundFXManager : GameSingleton<SoundFXManager>
     public class SoundFX : MonoBehaviour
     {
         AudioSource audioSource;
+        bool paused;
 
         void Awake()
         {
@@ -55,7 +56,8 @@ public class SoundFXManager : GameSingleton<SoundFXManager>
 
         void Update()
         {
-            if (!audioSource.isPlaying)
+            // A paused source reports not playing; it is kept until it resumes.
+            if (!audioSource.isPlaying && !paused)
             {
                 // Deactivating stops Update, so an instance is pushed only once per play.
                 GameSingleton<SoundFXManager>.Instance.soundFXPool.Push(this);
@@ -76,11 +78,13 @@ public class SoundFXManager : GameSingleton<SoundFXManager>
 
         void OnPause()
         {
+            paused = true;
             audioSource.Pause();
         }
 
         void OnResume()
         {
+            paused = false;
             audioSource.UnPause();
         }
     }
@@ -224,9 +228,9 @@ public class SoundFXManager : GameSingleton<SoundFXManager>
         // manage fire sfx
         for (int i = 0; i < FireSounds.Length; i++)
         {
-            // Source i stays active while OnFireCount is at least i, so more fire loops sound as
-            // the count rises.
-            FireSounds[i].gameObject.SetActive(FireUtil.OnFireCount >= i);
+            // Source i stays active while OnFireCount is above i, so more fire loops sound as the
+            // count rises and none sounds without fire.
+            FireSounds[i].gameObject.SetActive(FireUtil.OnFireCount > i);
         }
     }
 

@@ -86,10 +86,10 @@ public class Wall : MonoBehaviour, ICollisionHelper {
 
 	void Update() {
 		LastVelocity = rigidbody2D.velocity;
-		if (rigidbody2D.velocity.sqrMagnitude > 0.1f || Mathf.Abs(lastRotation - transform.rotation.z) > 2f) {
+		if (rigidbody2D.velocity.sqrMagnitude > 0.1f || Mathf.Abs(Mathf.DeltaAngle(lastRotation, transform.eulerAngles.z)) > 2f) {
 			MissionsManager.SomeThingIsMoving = true;
 		}
-		lastRotation = transform.rotation.z;
+		lastRotation = transform.eulerAngles.z;
 	}
 
 	void LateUpdate() {
@@ -101,7 +101,7 @@ public class Wall : MonoBehaviour, ICollisionHelper {
 	
 	void OnEnable() {
 		PhysicHelper.ShareInfos (this);
-		lastRotation = transform.rotation.z;
+		lastRotation = transform.eulerAngles.z;
 	}
 
 	void OnDisable() {
@@ -167,6 +167,7 @@ public class Wall : MonoBehaviour, ICollisionHelper {
 			}
 			UnparentChildren();
 			gameObject.SetActive (false);
+			return;
 		}
 		
 		for (ushort k = 0; k < Children.Count; k++) {
@@ -299,7 +300,8 @@ public class Wall : MonoBehaviour, ICollisionHelper {
 	}
 
 	protected void UnparentChildren() {
-		for (int k = 0; k < transform.childCount; k++) {
+		// Backwards: each unparented child leaves this list.
+		for (int k = transform.childCount - 1; k >= 0; k--) {
 			transform.GetChild(k).transform.SetParent(null);			
 		}
 	}

@@ -62,12 +62,12 @@ public class WeightBehaviour : BaseItemBehaviour, ICollisionHelper
         LastVelocity = rigidbody2D.velocity;
 
         // IF ITEM NOT STOP
-        if (rigidbody2D.velocity.sqrMagnitude > 0.1f || Mathf.Abs(lastRotation - transform.rotation.z) > 2)
+        if (rigidbody2D.velocity.sqrMagnitude > 0.1f || Mathf.Abs(Mathf.DeltaAngle(lastRotation, transform.eulerAngles.z)) > 2)
         {
             MissionsManager.SomeThingIsMoving = true;
         }
 
-        lastRotation = transform.rotation.z;
+        lastRotation = transform.eulerAngles.z;
 
         // Written every frame, so any weight in the scene overrides what other items set on
         // IsDraggable.

@@ -34,13 +34,13 @@ public class WorldsWiewContentManager : MonoBehaviour
     {
         position++;
         // Only the target moves here; Update eases the panel toward it.
-        targetPosition -= new Vector2(iterPosition, rectTransform.anchoredPosition.y);
+        targetPosition -= new Vector2(iterPosition, 0f);
     }
 
     public void PreviousPanel()
     {
         position--;
-        targetPosition += new Vector2(iterPosition, rectTransform.anchoredPosition.y);
+        targetPosition += new Vector2(iterPosition, 0f);
     }
     #endregion
 

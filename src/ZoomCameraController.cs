@@ -78,6 +78,7 @@ public class ZoomCameraController : MonoBehaviour, IPointerEnterHandler
                 recTransform.anchorMin = AnchorsMin_PosA;
                 recTransform.anchorMax = AnchorsMax_PosA;
                 positionSwitched = false;
+                positionSwitching = false;
             }
             panel.SetActive(activate);
             camera.SetActive(activate);

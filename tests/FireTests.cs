@@ -69,7 +69,7 @@ public class FireTests
         Assert.True(block.GetComponent<FireableDestructible>().OnFire && block.currentResistance > 9.9f);
         Run(0.5f);
         Assert.True(block.currentResistance < 9f);
-        Assert.Equal(new Vector3(2f, -2.25f), GameObject.Find("Bubble(Clone)").transform.position);
+        Assert.Equal(new Vector3(2f, -1.75f), GameObject.Find("Bubble(Clone)").transform.position);
     }
 
     [Fact]

@@ -129,12 +129,14 @@ public class SettingsTests
         AudioSource fire = EngineHost.GetField<AudioSource[]>(fx, "FireSounds")[0];
         fire.Play();
         SoundFXManager.Volume = 0.3f;
-        EngineHost.Frame(0.02f);
+        FireUtil.OnFireCount = 1;
+        EngineHost.Run(0.04f);
         Assert.Equal(0.3f, fire.volume);
         PauseManager.Pause();
         Assert.False(fire.isPlaying);
         PauseManager.Resume();
         Assert.True(fire.isPlaying);
+        FireUtil.OnFireCount = 0;
 
         SoundFXManager.Volume = 0f;
         AudioSource.played.Clear();
