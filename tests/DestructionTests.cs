@@ -85,6 +85,12 @@ public class DestructionTests
         Assert.False(block.ApplyDamage(5f));
         block.Broke();
         Assert.Equal(1, broke);
+
+        Destructible half = Block("Half", Free, b => b.GetComponent<Destructible>().initialResistance = 0.5f);
+        half.ApplyDamage(2f, true);
+        half.gameObject.SetActive(false);
+        half.gameObject.SetActive(true);
+        Assert.Equal(5f, half.currentResistance);
     }
 
     [Fact]
@@ -98,6 +104,8 @@ public class DestructionTests
                 Set(new Modifier(), "percent", 0.5f, "sprite", cracked),
                 Set(new Modifier { hasAlpha = true }, "percent", 0.9f, "sprite", scratched) }));
         SpriteRenderer sprite = crate.GetComponent<SpriteRenderer>();
+        Sprite fresh = sprite.sprite;
+        Material first = sprite.sharedMaterial;
         foreach (float speed in new[] { 5f, 6f })
         {
             Assert.Equal(10f, crate.currentResistance);
@@ -111,6 +119,9 @@ public class DestructionTests
         crate.ApplyDamage(4f);
         Frame(0.02f);
         Assert.True(sprite.sprite == cracked && sprite.sharedMaterial == opaque);
+        crate.gameObject.SetActive(false);
+        crate.gameObject.SetActive(true);
+        Assert.True(sprite.sprite == fresh && sprite.sharedMaterial == first);
     }
 
     [Fact]
@@ -206,6 +217,12 @@ public class DestructionTests
         Assert.Equal(new[] { "C3", "C4" }, far.Children.ConvertAll(d => d.name));
         Assert.Equal(new[] { "C0", "C1" }, column.Children.ConvertAll(d => d.name));
         Assert.True(far.BoxCollider2D.size.y == 2f && far.BoxCollider2D.offset.y == 3.5f);
+
+        Wall pair = Column("P", new Vector2(-6f, -2f), 2);
+        GameObject[] props = Array.ConvertAll(new[] { 0, 1 }, i => Thing("Prop", new Vector2(-6f, -2f), p => p.transform.SetParent(pair.transform)));
+        Frame(0.02f);
+        Break("P0");
+        Assert.DoesNotContain(props, p => p.transform.parent != null);
     }
 
     [Fact]
@@ -237,6 +254,7 @@ public class DestructionTests
         }, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Destructible), typeof(ShelfBracket)).GetComponent<Destructible>();
         FixedJoint2D joint = Get<FixedJoint2D>("Wall");
         Assert.Same(block.Rigidbody2D, joint.connectedBody);
+        Assert.Equal(Vector2.zero, joint.connectedAnchor);
         Break("Brick2");
         Frame(0.02f);
         Assert.True(joint == null && !bracket.IsBroked);

@@ -1,6 +1,7 @@
 using Anima2D;
 using Play;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class DragTests
@@ -24,6 +25,10 @@ public class DragTests
         string screen = player.Run("press 80 60");
         Assert.Contains("Dynamite x0 (75,50)", screen);
         Assert.Contains("Dynamite (80,60)", screen);
+        Assert.Same(Item<DynamiteBehaviour>().DragItemBehaviour, DragItemBehaviour.CurrentDrag);
+        int total = Inventory.ItemCount;
+        System.Array.Find(Inventory.Instance.GetComponentsInChildren<InventorySlot>(), s => s.CountItem == 0).OnPointerDown(new PointerEventData { position = new Vector2(80f, 60f) });
+        Assert.Equal(total, Inventory.ItemCount);
         Assert.Same(Item<DynamiteBehaviour>().DragItemBehaviour, DragItemBehaviour.CurrentDrag);
         player.Run("drag 700 216");
         Assert.Contains("inventory: FireBomb x1 (75,50)", player.Run("release"));
@@ -58,21 +63,30 @@ public class DragTests
     }
 
     [Fact]
-    public void PlacedItemKeepsItsGrabOffsetAndNoneKeepsTheLastValidity()
+    public void PlacedItemKeepsItsGrabOffsetFollowsAMouseTooAndNoneDropsAnywhereOutsideTheInventory()
     {
         Player player = Level();
         Place(player, "dynamite", "700 216");
+        DragItemBehaviour dynamite = Item<DynamiteBehaviour>().DragItemBehaviour;
         player.Run("press 700 240");
+        EngineHost.SetTouches();
+        dynamite.OnDrag(new PointerEventData { position = new Vector2(500f, 340f) });
+        Vector2 target = dynamite.TargetWorldPosition;
         player.Run("drag 500 340");
+        Assert.Equal(target, dynamite.TargetWorldPosition);
         Assert.Contains("Dynamite (500,316)", player.Run("release"));
 
-        DragItemBehaviour dynamite = Item<DynamiteBehaviour>().DragItemBehaviour;
         dynamite.ConditionForDrop = DragItemBehaviour.PositionValideCondition.NONE;
         player.Run("press 500 316");
         player.Run("drag Block3");
         string screen = player.Run("release");
         Assert.DoesNotContain("ItemDropFail", screen);
         Assert.Contains("Dynamite (928,216)", screen);
+
+        player.Run("press firebomb");
+        DragItemBehaviour.CurrentDrag.ConditionForDrop = DragItemBehaviour.PositionValideCondition.NONE;
+        player.Run("drag Block2");
+        Assert.DoesNotContain("ItemDropFail", player.Run("release"));
     }
 
     [Fact]
@@ -143,9 +157,15 @@ public class DragTests
         Assert.Equal(Item<DynamiteBehaviour>().transform.position.x, camera.transform.position.x, 3);
         Assert.InRange(camera.orthographicSize, 2f, 4f);
 
+        ZoomCameraController layouts = zoom.GetComponent<ZoomCameraController>();
+        EngineHost.SetField(layouts, "AnchorsMin_PosB", new Vector2(0.5f, 0.5f));
+        EngineHost.SetField(layouts, "switchPositionSpeed", 1f);
+        layouts.OnPointerEnter(null);
+        EngineHost.Frame(Player.Step);
         player.Run("drag 300 50");
         Assert.False(zoom.Find("Panel").gameObject.activeSelf);
         player.Run("drag 424 216");
+        Assert.Equal(Vector2.zero, zoom.GetComponent<RectTransform>().anchorMin);
         player.Run("release");
         player.Run("wait 1");
         Assert.Equal(Color.white, bush.color);

@@ -55,11 +55,25 @@ public class ItemTests
         behind.transform.position = new Vector3(1.95f, -2f);
         open.transform.position = new Vector3(-6.95f, -2f);
         under.transform.position = new Vector3(-2.5f, -4.5f);
+        BoxCollider2D spare = behind.gameObject.AddComponent<BoxCollider2D>();
+        spare.enabled = false;
+        behind.colliders2D = new Collider2D[] { behind.collider2D, spare };
+        Rigidbody2D cart = EngineHost.Place(() =>
+        {
+            GameObject body = new GameObject("Cart", typeof(Rigidbody2D));
+            body.transform.position = new Vector3(-2.5f, 0.5f);
+            GameObject wheel = new GameObject("Wheel", typeof(Rigidbody2D), typeof(BoxCollider2D));
+            wheel.transform.SetParent(body.transform, false);
+            wheel.GetComponent<Rigidbody2D>().isKinematic = true;
+            return body;
+        }).GetComponent<Rigidbody2D>();
         Place(player, "dynamite", "460 216");
         player.Run("click ExplosionButton");
         player.Run("wait 2.3");
         Assert.True(near.IsBroked && middle.IsBroked && open.IsBroked);
         Assert.False(behind.IsBroked);
+        Assert.False(spare.enabled);
+        Assert.True(cart.velocity.y > 0f);
         Assert.InRange(behind.currentResistance, 1f, 9f);
         Assert.Equal(10f, under.currentResistance);
         Assert.True(under.transform.position.y < -4.6f);
@@ -69,6 +83,8 @@ public class ItemTests
     public void FireBombSetsFireablesInRangeAlight()
     {
         Player player = Level();
+        InventorySlot[] slots = Object.FindObjectsOfType<InventorySlot>();
+        GameObject firebomb = System.Array.Find(slots, s => s.ItemPrefab.name == "FireBomb").ItemPrefab, dynamite = System.Array.Find(slots, s => s.ItemPrefab.name == "Dynamite").ItemPrefab;
         Place(player, "firebomb", "600 300");
         player.Run("click ExplosionButton");
         FireBombBehaviour bomb = Item<FireBombBehaviour>();
@@ -76,6 +92,26 @@ public class ItemTests
         Assert.True(Block("Block1").GetComponent<FireableDestructible>().IsOnFire());
         Assert.False(Block("Block2").GetComponent<FireableDestructible>().IsOnFire());
         Assert.Contains("fire-explosion", player.Screen());
+
+        // Items set alight by a blast burn and go; taken from the pool again they are not on fire.
+        Inventory.AddItems(firebomb, 2);
+        Place(player, "firebomb", "600 300");
+        player.Run("click ExplosionButton");
+        FireBombBehaviour first = Item<FireBombBehaviour>();
+        Place(player, "firebomb", "560 216");
+        Place(player, "dynamite", "640 216");
+        FireBombBehaviour lit = System.Array.Find(Object.FindObjectsOfType<FireBombBehaviour>(), b => b != first);
+        DynamiteBehaviour burning = Item<DynamiteBehaviour>();
+        player.Run("wait 2");
+        Assert.True(lit.IsOnFire() && burning.IsOnFire());
+        player.Run("wait 3");
+        Inventory.AddItems(firebomb, 2);
+        Inventory.AddItems(dynamite, 1);
+        Place(player, "firebomb", "600 300");
+        Place(player, "firebomb", "560 216");
+        Place(player, "dynamite", "640 216");
+        Assert.DoesNotContain(Object.FindObjectsOfType<FireBombBehaviour>(), b => b.IsOnFire());
+        Assert.False(Item<DynamiteBehaviour>().IsOnFire());
     }
 
     [Fact]
@@ -146,6 +182,8 @@ public class ItemTests
             body.GetComponent<MineBehaviour>().Timer = 1f;
             return body;
         }).GetComponent<Destructible>();
+        int presses = 0;
+        mine.GetComponentInChildren<ButtonBehaviour>().onPressedEvent += () => presses++;
         Rigidbody2D falling = block.GetComponent<Rigidbody2D>();
         block.transform.position = new Vector3(-4f, -1.4f);
         falling.velocity = Vector2.down * 0.5f;
@@ -154,8 +192,12 @@ public class ItemTests
 
         block.transform.position = new Vector3(-4f, -1.4f);
         falling.velocity = Vector2.down * 3f;
-        player.Run("wait 0.6");
+        player.Run("wait 0.3");
+        block.transform.position = new Vector3(-4f, -1.4f);
+        falling.velocity = Vector2.down * 3f;
+        player.Run("wait 0.3");
         Assert.False(mine.IsBroked);
+        Assert.Equal(1, presses);
         player.Run("wait 0.6");
         Assert.True(mine.IsBroked);
     }
@@ -177,6 +219,10 @@ public class ItemTests
         player.Run("wait 0.5");
         Assert.False(dynamite.gameObject.activeSelf);
         Assert.InRange(block1.currentResistance, 1f, 9f);
+        // A slow frame, nearly a tick long, still deals one tick of 2.
+        float before = block1.currentResistance;
+        EngineHost.Frame(0.19f);
+        Assert.InRange(before - block1.currentResistance, 1f, 2f);
         Place(player, "firebomb", "600 300");
         player.Run("click ExplosionButton");
         player.Run("wait 0.6");

@@ -14,6 +14,7 @@ public class ProgressTests
         level.AddStar();
         level.AddStar();
         EventManager.TriggerEvent(EventManager.EVENT.LEVEL_SUCCESS);
+        Assert.Equal(2, PlayerDatas.Instance.TotalStar);
 
         Host.Restart();
         LevelDatas loaded = PlayerDatas.Instance.GetLevelsDataByLevelName("Level_W01_S01");

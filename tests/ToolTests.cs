@@ -83,6 +83,35 @@ public class ToolTests
     }
 
     [Fact]
+    public void ASceneSingletonKeepsItsFirstInstanceAndADisabledCopyWakesWithoutTakingTheSlot()
+    {
+        Play.Player player = Host.Play();
+        SceneSingletonContainer Place(bool enabled) => EngineHost.Place(() =>
+        {
+            GameObject copy = new GameObject("Container", typeof(SceneSingletonContainer));
+            copy.GetComponent<SceneSingletonContainer>().enabled = enabled;
+            return copy;
+        }).GetComponent<SceneSingletonContainer>();
+        Assert.False(SceneSingletonContainer.HasInstance);
+        Place(false);
+        Assert.DoesNotContain("problems", player.Run("wait 0.1"));
+        Assert.False(SceneSingletonContainer.HasInstance);
+        SceneSingletonContainer first = Place(true);
+        Place(true);
+        player.Run("wait 0.1");
+        Assert.Same(first, SceneSingletonContainer.Instance);
+    }
+
+    [Fact]
+    public void KineticEnergyIsHalfTheMassTimesTheSquaredSpeed()
+    {
+        Host.Start();
+        Rigidbody2D body = EngineHost.Place(() => new GameObject("Body", typeof(Rigidbody2D))).GetComponent<Rigidbody2D>();
+        body.velocity = new Vector2(2f, 0f);
+        Assert.Equal(2f, GameUtil.KineticEnergy(body));
+    }
+
+    [Fact]
     public void ListPoolHandsBackTakenListsCleared()
     {
         List<int> list = ListPool<int>.Get();
