@@ -113,8 +113,7 @@ class PlayerDatas
 
     /// <summary>
     /// The build's level list drives the result: saved progress is kept only for levels still
-    /// listed in GameConstantes.Levels, in build order, and the star total is summed only on this
-    /// path.
+    /// listed in GameConstantes.Levels, in build order.
     /// </summary>
     private void LoadFromFile()
     {
