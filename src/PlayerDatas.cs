@@ -133,11 +133,9 @@ class PlayerDatas
                 }
 
                 levels.Add(mergeLvlDatas);
-                totalStar += mergeLvlDatas.MaxStar;
             }
         } else
         {
-            // With no save file the star total stays 0.
             levels = levelsFromBuild;
         }
     }
