@@ -11,7 +11,7 @@ public class AdsBehaviour : GameSingleton<AdsBehaviour> {
   /// <summary>
   /// Seconds between ads. This is also the fallback when the remote "adsTimer" value is absent.
   /// </summary>
-  int timeBetweenAds = 360;
+  int timeBetweenAds = GameConstantes.SECONDS_BETWEEN_ADS;
 
   public bool IsShowing {
     get;
@@ -77,7 +77,7 @@ public class AdsBehaviour : GameSingleton<AdsBehaviour> {
   }
 
   void HandleRemoteUpdate() {
-    timeBetweenAds = RemoteSettings.GetInt("adsTimer", 360);
+    timeBetweenAds = RemoteSettings.GetInt("adsTimer", GameConstantes.SECONDS_BETWEEN_ADS);
   }
 
   void OnDisable() {

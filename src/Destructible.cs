@@ -342,7 +342,7 @@ public class Destructible : MonoBehaviour, ICollisionHelper
         if (!this.rigidbody2D.isKinematic && component2DType != Component2DType.DUST)
         {
             // Dust is excluded so loose particles never keep the game waiting for motion to stop.
-            if (this.rigidbody2D.velocity.sqrMagnitude > 0.1f || Mathf.Abs(Mathf.DeltaAngle(lastRotation, this.transform.eulerAngles.z)) > 2f)
+            if (this.rigidbody2D.velocity.sqrMagnitude > GameConstantes.SQR_MINIMUM_VELOCITY || Mathf.Abs(Mathf.DeltaAngle(lastRotation, this.transform.eulerAngles.z)) > GameConstantes.MINIMUM_ROTATION_FOR_AWAKE)
             {
                 MissionsManager.SomeThingIsMoving = true;
             }

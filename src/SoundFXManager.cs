@@ -108,7 +108,7 @@ public class SoundFXManager : GameSingleton<SoundFXManager>
 
         // Five looping fire sources are created up front. ParticleSound keeps their volume and
         // pause in step with the settings.
-        FireSounds = new AudioSource[5];
+        FireSounds = new AudioSource[GameConstantes.MAX_FIRE_SOUNDS];
 
         for (int i = 0; i < FireSounds.Length; i++)
         {

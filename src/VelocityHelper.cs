@@ -6,7 +6,7 @@ public class VelocityHelper : MonoBehaviour
 	/// <summary>
 	/// Squared so the check avoids a square root; the cap is 30 units per second.
 	/// </summary>
-	const float sqrMaxSpeed = 30 * 30;
+	const float sqrMaxSpeed = GameConstantes.MAXIMUM_VELOCITY * GameConstantes.MAXIMUM_VELOCITY;
 	private Rigidbody2D rigidbody2D;
 	private bool wakeUp = false;
 
@@ -19,7 +19,7 @@ public class VelocityHelper : MonoBehaviour
 			return;
 
 		if (rigidbody2D.velocity.sqrMagnitude > sqrMaxSpeed) {
-			rigidbody2D.velocity = rigidbody2D.velocity.normalized * 30;
+			rigidbody2D.velocity = rigidbody2D.velocity.normalized * GameConstantes.MAXIMUM_VELOCITY;
 		}
 	}
 

@@ -86,7 +86,7 @@ public class Wall : MonoBehaviour, ICollisionHelper {
 
 	void Update() {
 		LastVelocity = rigidbody2D.velocity;
-		if (rigidbody2D.velocity.sqrMagnitude > 0.1f || Mathf.Abs(Mathf.DeltaAngle(lastRotation, transform.eulerAngles.z)) > 2f) {
+		if (rigidbody2D.velocity.sqrMagnitude > GameConstantes.SQR_MINIMUM_VELOCITY || Mathf.Abs(Mathf.DeltaAngle(lastRotation, transform.eulerAngles.z)) > GameConstantes.MINIMUM_ROTATION_FOR_AWAKE) {
 			MissionsManager.SomeThingIsMoving = true;
 		}
 		lastRotation = transform.eulerAngles.z;

@@ -62,7 +62,7 @@ public class WeightBehaviour : BaseItemBehaviour, ICollisionHelper
         LastVelocity = rigidbody2D.velocity;
 
         // IF ITEM NOT STOP
-        if (rigidbody2D.velocity.sqrMagnitude > 0.1f || Mathf.Abs(Mathf.DeltaAngle(lastRotation, transform.eulerAngles.z)) > 2)
+        if (rigidbody2D.velocity.sqrMagnitude > GameConstantes.SQR_MINIMUM_VELOCITY || Mathf.Abs(Mathf.DeltaAngle(lastRotation, transform.eulerAngles.z)) > GameConstantes.MINIMUM_ROTATION_FOR_AWAKE)
         {
             MissionsManager.SomeThingIsMoving = true;
         }
