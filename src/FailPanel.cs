@@ -22,10 +22,10 @@ public class FailPanel : MonoBehaviour
     float displayScoreDuration;
 
 
-    float displayScore;
-    int trueScore;
+    float displayScoreTime;
+    int shownScore;
 
-    int progressTrueScore;
+    int progressScore;
 
     string localizedScoreText;
     string minimumScoreText;
@@ -80,7 +80,7 @@ public class FailPanel : MonoBehaviour
     {
         // Once the shown score equals the real one, the animation stops. A score of zero never
         // enters the count-up, so its text is written here.
-        if (trueScore == levelDatas.Score)
+        if (shownScore == levelDatas.Score)
         {
             if(levelDatas.Score == 0)
             {
@@ -89,29 +89,29 @@ public class FailPanel : MonoBehaviour
             return;
         }
 
-        displayScore += Time.deltaTime;
+        displayScoreTime += Time.deltaTime;
 
         // The curve is sampled at elapsed time divided by duration. For example, a score of 200
         // with a curve value of 0.5 gives 100. CeilToInt rounds up, so any progress above zero
         // shows at least 1.
-        progressTrueScore = Mathf.CeilToInt((levelDatas.Score) * progressScoreCurve.Evaluate(displayScore / displayScoreDuration));
+        progressScore = Mathf.CeilToInt((levelDatas.Score) * progressScoreCurve.Evaluate(displayScoreTime / displayScoreDuration));
 
         // A pop plays on each frame the shown value changes, not once for every point.
-        if (progressTrueScore != trueScore)
+        if (progressScore != shownScore)
         {
             SoundFXManager.PlayOneShot(SondFXConstantes.Instance.scorePop);
         }
 
 
-        trueScore = progressTrueScore;
+        shownScore = progressScore;
 
         // The curve can return values above 1, so the shown score is capped at the real one.
-        if(trueScore > levelDatas.Score)
+        if(shownScore > levelDatas.Score)
         {
-            trueScore = levelDatas.Score;
+            shownScore = levelDatas.Score;
         }
 
-        scoreText.text = localizedScoreText + Mathf.CeilToInt(trueScore).ToString() + minimumScoreText;
+        scoreText.text = localizedScoreText + shownScore.ToString() + minimumScoreText;
     }
 
     /// <summary>

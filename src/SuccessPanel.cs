@@ -31,14 +31,14 @@ public class SuccessPanel : MonoBehaviour
 
     LevelDatas levelDatas;
 
-    float delatTime;
+    float displayStarsTime;
 
 
     float displayScoreDuration;
-    float displayScore;
-    int trueScore;
+    float displayScoreTime;
+    int shownScore;
 
-    int progressTrueScore;
+    int progressScore;
 
     string localizedScoreText;
 
@@ -49,7 +49,7 @@ public class SuccessPanel : MonoBehaviour
 
         // Starting at -0.25 adds a quarter second before each star's slot. Stars 1, 2 and 3 appear
         // about 1.0, 1.75 and 2.5 s after Start.
-        delatTime = -0.25f;
+        displayStarsTime = -0.25f;
 
         localizedScoreText = LanguageManager.Instance.GetTextValue("Score");
         
@@ -81,27 +81,27 @@ public class SuccessPanel : MonoBehaviour
 	void DisplayScore()
 	{
         // A score of zero already matches here, so the text is never written for it.
-        if (trueScore == levelDatas.Score)
+        if (shownScore == levelDatas.Score)
             return;
 
-        displayScore += Time.deltaTime;
+        displayScoreTime += Time.deltaTime;
 
-        progressTrueScore = Mathf.CeilToInt((levelDatas.Score) * progressScoreCurve.Evaluate(displayScore / displayScoreDuration));
+        progressScore = Mathf.CeilToInt((levelDatas.Score) * progressScoreCurve.Evaluate(displayScoreTime / displayScoreDuration));
 
-        if(progressTrueScore != trueScore)
+        if(progressScore != shownScore)
         {
             SoundFXManager.PlayOneShot(SondFXConstantes.Instance.scorePop);
         }
 
 
-        trueScore = progressTrueScore;
+        shownScore = progressScore;
 
-        if(trueScore > levelDatas.Score)
+        if(shownScore > levelDatas.Score)
         {
-            trueScore = levelDatas.Score;
+            shownScore = levelDatas.Score;
         }
 
-        scoreText.text = localizedScoreText + Mathf.CeilToInt(trueScore).ToString();
+        scoreText.text = localizedScoreText + shownScore.ToString();
 	}
 
     void DisplayStars()
@@ -111,7 +111,7 @@ public class SuccessPanel : MonoBehaviour
 
         // Checked highest first, but each star waits for its own time threshold, so earned stars
         // appear in order with at most one per frame.
-        if (delatTime > displayStarsSpeed * 3 && levelDatas.Stars == 3 && !star3Displayed)
+        if (displayStarsTime > displayStarsSpeed * 3 && levelDatas.Stars == 3 && !star3Displayed)
         {
             SoundFXManager.PlayOneShot(SondFXConstantes.Instance.star3);
             stars.sprite = star3;
@@ -120,7 +120,7 @@ public class SuccessPanel : MonoBehaviour
             // comes back in OnDisable.
             Invoke("UnSilent", SondFXConstantes.Instance.star3.length);
         }
-        else if((delatTime > displayStarsSpeed * 2  && levelDatas.Stars >= 2  && !star2Displayed))
+        else if((displayStarsTime > displayStarsSpeed * 2  && levelDatas.Stars >= 2  && !star2Displayed))
         {
             SoundFXManager.PlayOneShot(SondFXConstantes.Instance.star2);
             stars.sprite = star2;
@@ -132,7 +132,7 @@ public class SuccessPanel : MonoBehaviour
             }
 
         }
-        else if ((delatTime > displayStarsSpeed && levelDatas.Stars >= 1 && !star1Displayed))
+        else if ((displayStarsTime > displayStarsSpeed && levelDatas.Stars >= 1 && !star1Displayed))
         {
             SoundFXManager.PlayOneShot(SondFXConstantes.Instance.star1);
             stars.sprite = star1;
@@ -146,7 +146,7 @@ public class SuccessPanel : MonoBehaviour
         }
 
         // The timer advances after the checks, so the first frame tests -0.25.
-        delatTime += Time.deltaTime;
+        displayStarsTime += Time.deltaTime;
 
     }
 
