@@ -4,7 +4,6 @@ using UnityEngine;
 public class DisableOnBroke : MonoBehaviour
 {
     Destructible destructible;
-    static Destructible.OnBrokeEvent bc;
 
     void Awake()
     {

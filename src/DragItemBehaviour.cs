@@ -51,7 +51,7 @@ public class DragItemBehaviour : MonoBehaviour, IBeginDragHandler, IDragHandler,
    public bool HasZoomMode = true;
 
    private Rigidbody2D rigidbody2D;
-   private Color halfAlphaColor = new Color(1f, 1f, 1f, 0.25f);
+   private Color quarterAlphaColor = new Color(1f, 1f, 1f, 0.25f);
    private Collider2D[] myColliders2D;
 
    private Vector2 offsetDrag = Vector2.zero;
@@ -386,13 +386,13 @@ public class DragItemBehaviour : MonoBehaviour, IBeginDragHandler, IDragHandler,
          case PositionValideCondition.CLAMP_TO_COMPONENT2D:
             ClampComponent2D = null;
 
-            Vector2 bounds = transform.position;
+            Vector2 itemPosition = transform.position;
 
             for (int i = 0; i < Destructible.DefaultInGame.Count; i++)
             {
                // Takes the first clampable Destructible within 0.5 units; the break means only
                // that nearest-in-list candidate is considered.
-               if (Destructible.DefaultInGame[i].IsClampable && GameUtil.Distance2D(Destructible.DefaultInGame[i].transform.position, bounds) < 0.5)
+               if (Destructible.DefaultInGame[i].IsClampable && GameUtil.Distance2D(Destructible.DefaultInGame[i].transform.position, itemPosition) < 0.5)
                {
                   DragItemBehaviour dragItemBehaviour = Destructible.DefaultInGame[i].GetComponentInChildren<DragItemBehaviour>();
                   // A target already holding another item is rejected; holding this one is
@@ -434,7 +434,7 @@ public class DragItemBehaviour : MonoBehaviour, IBeginDragHandler, IDragHandler,
       {
          for (int i = 0; i < SpriteRenderers.Length; i++)
          {
-            SpriteRenderers[i].color = halfAlphaColor;
+            SpriteRenderers[i].color = quarterAlphaColor;
          }
       }
    }

@@ -15,9 +15,7 @@ public class ErrorManager : GameSingleton<ErrorManager> {
 
         warnBackground = MakeTex(Screen.width / 2, Screen.height, new Color(0.5f, 0.5f, 0.5f, 0.5f), new RectOffset(1, 1, 1, 1), Color.black);
 
-        int width = Screen.width;
-        int height = Screen.height;
-        rect = new Rect(0, 0, width, height);
+        rect = new Rect(0, 0, Screen.width, Screen.height);
     }
 
     void OnDisable() {
@@ -26,13 +24,13 @@ public class ErrorManager : GameSingleton<ErrorManager> {
     }
 
     void HandleLog(string logString, string stackTrace, LogType type) {
-        string md5 = logString + stackTrace + type;
+        string key = logString + stackTrace + type;
 
-        if (logs.ContainsKey(md5)) {
-            logs[md5].count++;
+        if (logs.ContainsKey(key)) {
+            logs[key].count++;
         }
         else {
-            logs.Add(md5, new Log(logString, stackTrace, type));
+            logs.Add(key, new Log(logString, stackTrace, type));
         }
 
         switch (type) {
@@ -72,26 +70,25 @@ public class ErrorManager : GameSingleton<ErrorManager> {
     }
 
     private void DisplayErrors() {
-        int fontSize = Screen.height;
+        int screenHeight = Screen.height;
 
         var style = new GUIStyle();
         style.alignment = TextAnchor.UpperLeft;
         style.normal.textColor = Color.red;
-        style.fontSize = fontSize * 2 / 100;
+        style.fontSize = screenHeight * 2 / 100;
         style.fontStyle = FontStyle.Bold;
 
-        string text = GetErrors();
-        GUI.Label(rect, text, style);
+        GUI.Label(rect, GetErrors(), style);
     }
 
     private void DisplayWarnings() {
-        int fontSize = Screen.height;
+        int screenHeight = Screen.height;
 
         var style = new GUIStyle();
         style.alignment = TextAnchor.UpperRight;
         style.normal.textColor = Color.yellow;
         style.normal.background = warnBackground;
-        style.fontSize = fontSize * 2 / 100;
+        style.fontSize = screenHeight * 2 / 100;
         style.fontStyle = FontStyle.Bold;
         GUI.Label(rect, GetWarns(), style);
     }
@@ -121,7 +118,7 @@ public class ErrorManager : GameSingleton<ErrorManager> {
     }
 
     private Texture2D MakeTex(int width, int height, Color textureColor, RectOffset border, Color bordercolor) {
-        int outter = width;
+        int innerWidth = width;
 
         width += border.left;
         width += border.right;
@@ -138,7 +135,7 @@ public class ErrorManager : GameSingleton<ErrorManager> {
             else if ((i % width) < border.left) {
                 pix[i] = bordercolor;
             }
-            else if ((i % width) >= (border.left + outter)) {
+            else if ((i % width) >= (border.left + innerWidth)) {
                 pix[i] = bordercolor;
             }
             else {

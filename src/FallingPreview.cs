@@ -18,7 +18,7 @@ public class FallingPreview : MonoBehaviour
    Vector2 lrOffset = Vector2.zero;
    const float checkResolution = 0.3f;
    Vector2[] RaycastSpots;
-   RaycastHit2D[] hitPoint = new RaycastHit2D[2];
+   RaycastHit2D[] hits = new RaycastHit2D[2];
 
    private void Awake()
    {
@@ -32,19 +32,19 @@ public class FallingPreview : MonoBehaviour
       Vector2 rightSide = Vector2.zero;
       foreach (var col in myColliders)
       {
-         if (col is PolygonCollider2D)
+         if (col is PolygonCollider2D polygon)
          {
-            foreach (var pts in ((PolygonCollider2D)col).points)
+            foreach (var point in polygon.points)
             {
                // Extremes are only taken from polygon colliders and start at local x = 0, so the
                // points always span the pivot.
-               if (pts.x < leftSide.x)
+               if (point.x < leftSide.x)
                {
-                  leftSide = pts;
+                  leftSide = point;
                }
-               else if (pts.x > rightSide.x)
+               else if (point.x > rightSide.x)
                {
-                  rightSide = pts;
+                  rightSide = point;
                }
             }
          }
@@ -52,11 +52,11 @@ public class FallingPreview : MonoBehaviour
 
       // One extra slot so the next hit is still available when the first hit is one of this item's
       // colliders.
-      hitPoint = new RaycastHit2D[myColliders.Length + 1];
+      hits = new RaycastHit2D[myColliders.Length + 1];
 
-      List<Vector2> lstVector2 = new List<Vector2>();
-      lstVector2.Add(leftSide);
-      lstVector2.Add(rightSide);
+      List<Vector2> spots = new List<Vector2>();
+      spots.Add(leftSide);
+      spots.Add(rightSide);
       float width = Vector2.Distance(leftSide, rightSide);
       if (width > checkResolution)
       {
@@ -64,16 +64,13 @@ public class FallingPreview : MonoBehaviour
          {
             // The step equals checkResolution. Example: width 1.0 adds rays at 0.3, 0.6, 0.9 from
             // the left side, at local y 0.
-            lstVector2.Add(new Vector2(leftSide.x + (width / (width / checkResolution)) * i, 0));
+            spots.Add(new Vector2(leftSide.x + (width / (width / checkResolution)) * i, 0));
          }
       }
 
-      RaycastSpots = lstVector2.ToArray();
+      RaycastSpots = spots.ToArray();
 
-      Vector2 spriteSize = Ghost.sprite.rect.size;
-      Vector2 convertedSize = spriteSize / Ghost.sprite.pixelsPerUnit;
-
-      spriteSizeY = convertedSize.y;
+      spriteSizeY = Ghost.sprite.rect.size.y / Ghost.sprite.pixelsPerUnit;
 
       Gradient g = new Gradient();
       g.colorKeys = new GradientColorKey[]
@@ -101,16 +98,16 @@ public class FallingPreview : MonoBehaviour
          Ghost.gameObject.SetActive(true);
          foreach (Vector2 raycastStart in RaycastSpots)
          {
-            if (Physics2D.RaycastNonAlloc((Vector2)transform.position + raycastStart, Vector2.down, hitPoint) > 0)
+            if (Physics2D.RaycastNonAlloc((Vector2)transform.position + raycastStart, Vector2.down, hits) > 0)
             {
                // Hits come nearest first; each of this item's own colliders moves on to the next
                // hit, and the scan starts over.
-               RaycastHit2D hit = hitPoint[0];
+               RaycastHit2D hit = hits[0];
                for (int i = 0, h = 0; i < myColliders.Length; i++)
                {
                   if (hit.collider == myColliders[i])
                   {
-                     hit = hitPoint[++h];
+                     hit = hits[++h];
                      i = -1;
                   }
                }

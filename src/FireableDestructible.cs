@@ -177,28 +177,28 @@ public class FireableDestructible : AbstractFireableBehaviour
         }
         else
         {
-            var b = GetComponent<BoxCollider2D>();
+            var boxCollider = GetComponent<BoxCollider2D>();
 
-            if (b == null)
+            if (boxCollider == null)
             {
-                b = GetComponentInChildren<BoxCollider2D>();
+                boxCollider = GetComponentInChildren<BoxCollider2D>();
             }
 
-            if (b == null)
+            if (boxCollider == null)
             {
-                b = GetComponentInParent<BoxCollider2D>();
+                boxCollider = GetComponentInParent<BoxCollider2D>();
             }
 
             // With no box collider anywhere nearby the effect is hidden and burning stops, though
             // OnFire stays true.
-            if (b == null)
+            if (boxCollider == null)
             {
-                this.FireEffectInstance.gameObject.SetActive(false);
+                this.FireEffectInstance.SetActive(false);
                 this.enabled = false;
                 return;
             }
 
-            shape.scale = b.size;
+            shape.scale = boxCollider.size;
         }
 
         this.timer.Delay = 0.5f;

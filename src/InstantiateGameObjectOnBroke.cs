@@ -34,7 +34,7 @@ public class InstantiateGameObjectOnBroke : MonoBehaviour
         {
             // Dust spawning is skipped once 100 dust objects are active, capping the particle
             // count.
-            if (!destructible.PlayBrokeParticle || Destructible.DustInGame.Count >= 100)
+            if (!destructible.PlayBrokeParticle || Destructible.DustInGame.Count >= GameConstantes.MAXIMUM_DUST)
             {
                 return;
             }
@@ -51,13 +51,13 @@ public class InstantiateGameObjectOnBroke : MonoBehaviour
             
             if (transfertVelosity)
             {
-                var rigi = go.GetComponent<Rigidbody2D>();
+                var body = go.GetComponent<Rigidbody2D>();
                 // Spawned prefabs need a Rigidbody2D when velocity transfer is on.
-                rigi.velocity = destructible.LastVelocity;
+                body.velocity = destructible.LastVelocity;
 
                 if (IsDust && additionnalTorqueForce > 0)
                 {
-                    rigi.AddTorque(Random.Range(-additionnalTorqueForce, additionnalTorqueForce), ForceMode2D.Force);
+                    body.AddTorque(Random.Range(-additionnalTorqueForce, additionnalTorqueForce), ForceMode2D.Force);
                 }
             }
         }

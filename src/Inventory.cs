@@ -152,7 +152,7 @@ public class Inventory : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
       if (!slots.ContainsKey(item.DragId))
       {
          GameObject newSlotGO = Instantiate(slotPrefab);
-         newSlotGO.gameObject.transform.SetParent(this.transform, false);
+         newSlotGO.transform.SetParent(this.transform, false);
 
          InventorySlot newSlot = newSlotGO.GetComponent<InventorySlot>();
          newSlot.UiImage.sprite = item.UiSprite;

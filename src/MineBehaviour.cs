@@ -12,18 +12,18 @@ public class MineBehaviour : MonoBehaviour
     void Awake()
     {
         this.destructible = GetComponent<Destructible>();
-        this.button.onPressedEvent += this.Broke;
+        this.button.onPressedEvent += this.OnButtonPressed;
     }
 
-    void Broke()
+    void OnButtonPressed()
     {
         this.pressed = true;
     }
 
     void Update()
     {
-        // Once pressed, Broke is called every frame after the countdown; only the first call has
-        // effect.
+        // Once pressed, destructible.Broke is called every frame after the countdown; only the first
+        // call has effect.
         if (this.pressed && Timer <= 0)
         {
             this.destructible.Broke();

@@ -104,12 +104,12 @@ public class MissionHeightGraphic : MonoBehaviour
         // EFFECT OBJECTIF EN ATTENTE
         if (!missionIsSuccess && Inventory.ItemCount == 0)
         {
-            // f moves between 0 and 2 each second, so widths pulse from 8 to 10; the color lerp
-            // clamps f, so it holds red for the upper half.
-            float f = Mathf.PingPong(Time.time * 2, 2);
-            currentColor = Color.Lerp(normalColor, warningColor, f);
+            // pulse moves between 0 and 2 each second, so widths pulse from 8 to 10; the color lerp
+            // clamps pulse, so it holds red for the upper half.
+            float pulse = Mathf.PingPong(Time.time * 2, 2);
+            currentColor = Color.Lerp(normalColor, warningColor, pulse);
 
-            currentLineRenderer.widthMultiplier = f + 8;
+            currentLineRenderer.widthMultiplier = pulse + 8;
             targetLineRenderer.widthMultiplier = currentLineRenderer.widthMultiplier;
         }
         else
@@ -155,19 +155,19 @@ public class MissionHeightGraphic : MonoBehaviour
     // https://unity3d.com/fr/learn/tutorials/topics/2d-game-creation/3-hero-unity?playlist=17144
     void RefreshCurent()
     {
-        Vector2 maxHeightPattern = new Vector2(0, MissionMaxHeightPattern.Instance.CurrentMaxHeight);
+        Vector2 maxHeightPosition = new Vector2(0, MissionMaxHeightPattern.Instance.CurrentMaxHeight);
         graphicIsStatic = false;
 
         // The first frame snaps to the real height so the line does not slide in from zero.
         if (first)
         {
             first = false;
-            currentUI.transform.position = maxHeightPattern;
+            currentUI.transform.position = maxHeightPosition;
         }
         else
         {
             // Mobile movement
-            currentPostion = Vector2.SmoothDamp(currentUI.transform.position, maxHeightPattern, ref velocity, smoothTime, 10, Time.deltaTime);
+            currentPostion = Vector2.SmoothDamp(currentUI.transform.position, maxHeightPosition, ref velocity, smoothTime, 10, Time.deltaTime);
 
             // Block Y position for visible
             if (currentPostion.y > LevelContainer.LevelSize.Top)

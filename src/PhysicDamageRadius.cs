@@ -43,10 +43,10 @@ public class PhysicDamageRadius
 
             }
         }
-        Vector3 s = Vector3.one;
+        Vector3 sourceScale = Vector3.one;
         if (collider != null)
         {
-            s = collider.gameObject.transform.localScale;
+            sourceScale = collider.gameObject.transform.localScale;
             // The source and each target are scaled to 95% while distances and linecasts are
             // measured, then restored.
             collider.gameObject.transform.localScale *= 0.95f;
@@ -54,54 +54,54 @@ public class PhysicDamageRadius
         List<AfterDamage> afterDamage = new List<AfterDamage>();
         for (int i = 0; i < destructibles.Count; ++i)
         {
-            Destructible d = destructibles[i];
+            Destructible target = destructibles[i];
 
             // Unbreakable destructibles still block linecasts, since they are on layer 31, but
             // take no damage.
-            if (!d.IsBreakable) continue;
+            if (!target.IsBreakable) continue;
 
-            Vector3 p = d.transform.position;
-            Vector3 s2 = d.transform.localScale;
-            d.transform.localScale *= 0.95f;
+            Vector3 targetCenter = target.transform.position;
+            Vector3 targetScale = target.transform.localScale;
+            target.transform.localScale *= 0.95f;
             Vector2 pointA, pointB;
             // With both colliders, pointA lies on the target's surface and pointB on the source's.
             // Without them, the centres are used.
-            if (d.collider2D != null && collider != null)
+            if (target.collider2D != null && collider != null)
             {
-                ColliderDistance2D dist = d.collider2D.Distance(collider);
+                ColliderDistance2D dist = target.collider2D.Distance(collider);
                 pointA = dist.pointA;
                 pointB = dist.pointB;
             }
             else
             {
-                pointA = (Vector2)position;
-                pointB = (Vector2)d.transform.position;
+                pointA = position;
+                pointB = target.transform.position;
             }
             float forceWithoutLineCast = GameUtil.CalculateExplosionForce(pointA, damage, pointB, range);
             float force = forceWithoutLineCast;
             // The target's own colliders are disabled so its linecast does not count the target as
             // a blocker, and each goes back to the state it had.
-            bool[] wasEnabled = new bool[d.colliders2D.Length];
-            for (int k = 0; k < d.colliders2D.Length; ++k)
+            bool[] wasEnabled = new bool[target.colliders2D.Length];
+            for (int k = 0; k < target.colliders2D.Length; ++k)
             {
-                wasEnabled[k] = d.colliders2D[k].enabled;
-                d.colliders2D[k].enabled = false;
+                wasEnabled[k] = target.colliders2D[k].enabled;
+                target.colliders2D[k].enabled = false;
             }
             // The shared buffer keeps at most 20 hits; any further hits are not counted.
             int count = Physics2D.LinecastNonAlloc(pointA, pointB, hits, int.MinValue);
             force = CalculateDamageWithLineCast(force, count);
 
-            // If resistance drives the surface path below zero, the centre path from position to p
-            // (taken before scaling) is tried and its result used instead. A ground hit gives
-            // exactly 0 and is not retried.
+            // If resistance drives the surface path below zero, the centre path from position to
+            // targetCenter (taken before scaling) is tried and its result used instead. A ground hit
+            // gives exactly 0 and is not retried.
             if (count > 0 && force < 0)
             {
-                count = Physics2D.LinecastNonAlloc(position, p, hits, int.MinValue);
+                count = Physics2D.LinecastNonAlloc(position, targetCenter, hits, int.MinValue);
                 force = CalculateDamageWithLineCast(forceWithoutLineCast, count);
             }
-            for (int k = 0; k < d.colliders2D.Length; ++k)
+            for (int k = 0; k < target.colliders2D.Length; ++k)
             {
-                d.colliders2D[k].enabled = wasEnabled[k];
+                target.colliders2D[k].enabled = wasEnabled[k];
             }
 
 
@@ -110,9 +110,9 @@ public class PhysicDamageRadius
             // every linecast sees the scene before anything breaks.
             if (force > 0)
             {
-                afterDamage.Add(new AfterDamage(d, force));
+                afterDamage.Add(new AfterDamage(target, force));
             }
-            d.transform.localScale = s2;
+            target.transform.localScale = targetScale;
         }
         for (int i = 0; i < colliderRayToDeactivate.Count; ++i)
         {
@@ -129,7 +129,7 @@ public class PhysicDamageRadius
 
         if (collider != null)
         {
-            collider.gameObject.transform.localScale = s;
+            collider.gameObject.transform.localScale = sourceScale;
         }
     }
 
@@ -159,7 +159,7 @@ public class PhysicDamageRadius
     {
         for (int i = 0; i < hitsCount; ++i)
         {
-            if(hits[i].transform.CompareTag("Ground"))
+            if(hits[i].transform.CompareTag(Ground.Tag))
             {
                 damageReceived = 0;
                 break;

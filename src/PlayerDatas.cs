@@ -29,7 +29,7 @@ class PlayerDatas
     {
         this.LoadFromFile();
         EventManager.levelSuccessEvent += LevelSucces;
-        SceneManager.sceneLoaded += (s1, lsm) => LevelLoad();
+        SceneManager.sceneLoaded += (scene, mode) => LevelLoad();
     }
 
     public static PlayerDatas Instance
@@ -61,9 +61,9 @@ class PlayerDatas
                 return ls;
             }
         }
-        LevelDatas fake = new LevelDatas(name);
-        levels.Add(fake);
-        return fake;
+        LevelDatas newLevel = new LevelDatas(name);
+        levels.Add(newLevel);
+        return newLevel;
     }
 
     public List<LevelDatas> GetAllLevels()
@@ -118,8 +118,8 @@ class PlayerDatas
     private void LoadFromFile()
     {
         List<LevelDatas> levelsFromBuild = GetAllLevelInBuild();
-        PlayerDatas playerFromResources = PersistenceUtil<PlayerDatas>.LoadOrDelete(PlayerDatas.FileName);
-        if (playerFromResources != null)
+        PlayerDatas savedPlayer = PersistenceUtil<PlayerDatas>.LoadOrDelete(PlayerDatas.FileName);
+        if (savedPlayer != null)
         {
             foreach (LevelDatas lvlFromBuild  in levelsFromBuild)
             {
@@ -127,9 +127,9 @@ class PlayerDatas
 
                 // The saved object's lookup never returns null here, so any level missing from the
                 // file is added to it and then used in place of the build entry.
-                if (playerFromResources.GetLevelsDataByLevelName(lvlFromBuild.LevelName) != null)
+                if (savedPlayer.GetLevelsDataByLevelName(lvlFromBuild.LevelName) != null)
                 {
-                    mergeLvlDatas = playerFromResources.GetLevelsDataByLevelName(lvlFromBuild.LevelName);
+                    mergeLvlDatas = savedPlayer.GetLevelsDataByLevelName(lvlFromBuild.LevelName);
                 }
 
                 levels.Add(mergeLvlDatas);
@@ -213,9 +213,8 @@ class PlayerDatas
     /// </summary>
     private List<LevelDatas> GetAllLevelInBuild()
     {
-        string[] levels = GameConstantes.Levels;
         List<LevelDatas> levelDatas = new List<LevelDatas>();
-        foreach(string level in levels)
+        foreach(string level in GameConstantes.Levels)
         {
             levelDatas.Add(new LevelDatas(level));
         }
@@ -226,7 +225,7 @@ class PlayerDatas
     public void UpdateFrom07Version()
     {
         // Runs once: the version key is moved to "1.0" at the end, so a second call does nothing.
-        if (PlayerPrefs.HasKey("LAST_VERSION") && PlayerPrefs.GetString("LAST_VERSION").Equals("0.7"))
+        if (PlayerPrefs.HasKey(MenuBehavior.LAST_VERSION) && PlayerPrefs.GetString(MenuBehavior.LAST_VERSION).Equals("0.7"))
         {
             // Temporary Level Data
             LevelDatas tmpLvlDatas = new LevelDatas("Level_W01_S15");
@@ -254,25 +253,25 @@ class PlayerDatas
             this.AdjustingScoreFrom07(GetLevelsDataByLevelName("Level_W01_S22"), 230, 270, 310);
             this.AdjustingScoreFrom07(GetLevelsDataByLevelName("Level_W01_S24"), 600, 700, 800);
 
-            PlayerPrefs.SetString("LAST_VERSION", "1.0");
+            PlayerPrefs.SetString(MenuBehavior.LAST_VERSION, "1.0");
         }
     }
 
     /// <summary>
     /// Stars are rebuilt from MaxScore alone, so stars earned under older thresholds are discarded.
     /// </summary>
-    private void AdjustingScoreFrom07(LevelDatas lvl, int s1, int s2, int s3)
+    private void AdjustingScoreFrom07(LevelDatas lvl, int oneStarScore, int twoStarScore, int threeStarScore)
     {
         lvl.ResetMaxStar();
-        if (lvl.MaxScore >= s1)
+        if (lvl.MaxScore >= oneStarScore)
         {
             lvl.AddStar();
         }
-        if (lvl.MaxScore >= s2)
+        if (lvl.MaxScore >= twoStarScore)
         {
             lvl.AddStar();
         }
-        if (lvl.MaxScore >= s3)
+        if (lvl.MaxScore >= threeStarScore)
         {
             lvl.AddStar();
         }

@@ -7,7 +7,7 @@ public class ScaleGridLayoutCellSize : MonoBehaviour {
   public string RectTransformReferenceName;
 
 	void Start () {
-    UI.GridLayoutGroup GridLayoutGroup = GetComponent<UI.GridLayoutGroup>();
+    UI.GridLayoutGroup gridLayoutGroup = GetComponent<UI.GridLayoutGroup>();
 
     Transform parent = transform.parent;
     RectTransform rectTransformRef = null;
@@ -26,8 +26,8 @@ public class ScaleGridLayoutCellSize : MonoBehaviour {
       Vector2 tmpCellSize;
       Vector2 tmpSpacing;
 
-      tmpCellSize.x = rectTransformRef.rect.width * GridLayoutGroup.cellSize.x / RectTransfomSizeReference.x;
-      tmpCellSize.y = rectTransformRef.rect.height * GridLayoutGroup.cellSize.y / RectTransfomSizeReference.y;
+      tmpCellSize.x = rectTransformRef.rect.width * gridLayoutGroup.cellSize.x / RectTransfomSizeReference.x;
+      tmpCellSize.y = rectTransformRef.rect.height * gridLayoutGroup.cellSize.y / RectTransfomSizeReference.y;
 
       // Cells are made square using the smaller scaled side. E.g. reference 1000x2000, cell
       // 100x100, actual rect 500x2000 gives 50x100, then 50x50.
@@ -39,11 +39,11 @@ public class ScaleGridLayoutCellSize : MonoBehaviour {
       }
 
       // Spacing scales per axis and is not squared.
-      tmpSpacing.x = rectTransformRef.rect.width * GridLayoutGroup.spacing.x / RectTransfomSizeReference.x;
-      tmpSpacing.y = rectTransformRef.rect.height * GridLayoutGroup.spacing.y / RectTransfomSizeReference.y;
+      tmpSpacing.x = rectTransformRef.rect.width * gridLayoutGroup.spacing.x / RectTransfomSizeReference.x;
+      tmpSpacing.y = rectTransformRef.rect.height * gridLayoutGroup.spacing.y / RectTransfomSizeReference.y;
       
-      GridLayoutGroup.cellSize = tmpCellSize;
-      GridLayoutGroup.spacing = tmpSpacing;
+      gridLayoutGroup.cellSize = tmpCellSize;
+      gridLayoutGroup.spacing = tmpSpacing;
     }
   }
 

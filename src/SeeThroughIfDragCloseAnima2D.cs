@@ -2,18 +2,18 @@ using Anima2D;
 using UnityEngine;
 
 public class SeeThroughIfDragCloseAnima2D : AbstractSeeThroughIfDragClose {
-    SpriteMeshInstance spriteRenderer;
+    SpriteMeshInstance spriteMeshInstance;
 
     public override void SetColor(Color color)
     {
-        spriteRenderer.color = color;
+        spriteMeshInstance.color = color;
     }
 
     protected override void Awake()
     {
         base.Awake();
-        spriteRenderer = GetComponent<SpriteMeshInstance>();
+        spriteMeshInstance = GetComponent<SpriteMeshInstance>();
         // The starting mesh tint becomes baseColor; SetColor needs the lookup above.
-        baseColor = spriteRenderer.color;
+        baseColor = spriteMeshInstance.color;
     }
 }
