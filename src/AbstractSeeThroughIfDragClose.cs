@@ -6,7 +6,7 @@ public abstract class AbstractSeeThroughIfDragClose : MonoBehaviour
     protected float size = 1f;
 
     protected Vector2 position;
-    protected Color alpha = new Color(1, 1, 1, .1f);
+    protected Color seeThroughColor = new Color(1, 1, 1, .1f);
     protected Color baseColor;
 
     protected float lerp;
@@ -41,13 +41,13 @@ public abstract class AbstractSeeThroughIfDragClose : MonoBehaviour
             }
             lerp = Mathf.Clamp01(lerp);
 
-            SetColor(Color.Lerp(baseColor, alpha, lerp));
+            SetColor(Color.Lerp(baseColor, seeThroughColor, lerp));
         }
         else if (lerp > 0)
         {
             // With no drag, it fades back at 3 per second, about a third of a second from full.
             lerp -= Time.deltaTime * 3;
-            SetColor(Color.Lerp(baseColor, alpha, lerp));
+            SetColor(Color.Lerp(baseColor, seeThroughColor, lerp));
         }
     }
 

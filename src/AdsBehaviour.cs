@@ -30,7 +30,7 @@ public class AdsBehaviour : GameSingleton<AdsBehaviour> {
     CheckInitialize();
   }
 
-  void SceneLoad(Scene arg0, LoadSceneMode arg1) {
+  void SceneLoad(Scene scene, LoadSceneMode mode) {
     ShowAd();
   }
 

@@ -10,7 +10,7 @@ public class CameraController : MonoBehaviour
     private float oldTouchDistance;
     private Camera camera;
     private float maxOrthographicSizeCalculated;
-    private LevelSize calculateClamp;
+    private LevelSize clampBounds;
     private bool freeze;
     private Vector3 truePosition;
     private bool updatePosition;
@@ -28,7 +28,7 @@ public class CameraController : MonoBehaviour
             camera.orthographicSize = maxOrthographicSizeCalculated;
         }
         // The clamp bounds depend on the orthographic size, so they are rebuilt after every zoom.
-        calculateClamp = new LevelSize(LevelContainer.LevelSize, camera);
+        clampBounds = new LevelSize(LevelContainer.LevelSize, camera);
         truePosition = transform.position;
         PauseManager.onPause += Freeze;
         PauseManager.onResume += Free;
@@ -115,7 +115,7 @@ public class CameraController : MonoBehaviour
             oldTouchDistance = newTouchDistance;
             updatePosition = true;
         }
-        calculateClamp = new LevelSize(LevelContainer.LevelSize, camera);
+        clampBounds = new LevelSize(LevelContainer.LevelSize, camera);
     }
 
     void OnDisable()
@@ -126,8 +126,8 @@ public class CameraController : MonoBehaviour
 
     private void ClampPosition()
     {
-        truePosition.x = Mathf.Clamp(truePosition.x, calculateClamp.Left, calculateClamp.Right);
-        truePosition.y = Mathf.Clamp(truePosition.y, calculateClamp.Bottom, calculateClamp.Top);
+        truePosition.x = Mathf.Clamp(truePosition.x, clampBounds.Left, clampBounds.Right);
+        truePosition.y = Mathf.Clamp(truePosition.y, clampBounds.Bottom, clampBounds.Top);
     }
 
     public void Freeze()

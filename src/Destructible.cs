@@ -117,23 +117,22 @@ public class Destructible : MonoBehaviour, ICollisionHelper
             if (rigidbody2D != null && rigidbody2D.useAutoMass)
             {
                 var colliderCount = colliders2D.Length;
-                for (ushort i1 = 0; i1 < colliderCount; i1++)
-                {if (!colliders2D[i1].enabled)
+                for (ushort i = 0; i < colliderCount; i++)
+                {if (!colliders2D[i].enabled)
                     {
                         continue;
                     }
                     // Material density is split evenly over all colliders, disabled ones included
                     // in the count, so total mass tracks the material.
-                    colliders2D[i1].density = materialProperties.Density / colliderCount;
-                    if (colliders2D[i1] is BoxCollider2D)
+                    colliders2D[i].density = materialProperties.Density / colliderCount;
+                    if (colliders2D[i] is BoxCollider2D boxcollider2D)
                     {
-                        var boxcollider2D = (BoxCollider2D)colliders2D[i1];
                         if (boxcollider2D.edgeRadius > 0)
                         {
                             // Rounded box colliders cover more area than size alone; density is
                             // scaled by the ratio of padded to plain area. A 1x1 box with
                             // edgeRadius 0.5 gives (2*2)/(1*1) = 4.
-                            colliders2D[i1].density *= ((boxcollider2D.size.x + (boxcollider2D.edgeRadius * 2)) * (boxcollider2D.size.y + (boxcollider2D.edgeRadius * 2))) / (boxcollider2D.size.x * boxcollider2D.size.y);
+                            colliders2D[i].density *= ((boxcollider2D.size.x + (boxcollider2D.edgeRadius * 2)) * (boxcollider2D.size.y + (boxcollider2D.edgeRadius * 2))) / (boxcollider2D.size.x * boxcollider2D.size.y);
                         }
                     }
                 }

@@ -7,28 +7,28 @@ using UnityEngine;
 /// </summary>
 public class FireEffectManager : GameSingleton<FireEffectManager>
 {
-    private List<ParticleSystem> list = new List<ParticleSystem>();
+    private List<ParticleSystem> effects = new List<ParticleSystem>();
 
     public void Recycle(ParticleSystem ps)
     {
-        list.Add(ps);
+        effects.Add(ps);
     }
 
     public void Update()
     {
-        for (int i = list.Count - 1; i >= 0; i--)
+        for (int i = effects.Count - 1; i >= 0; i--)
         {
-            var ps = list[i];
+            var ps = effects[i];
 
-            // A fire effect destroyed with its scene is only dropped from the list.
+            // A fire effect destroyed with its scene is only dropped from the effects.
             if (ps == null)
             {
-                list.RemoveAt(i);
+                effects.RemoveAt(i);
             }
             else if (!ps.gameObject.activeInHierarchy || ps.particleCount == 0)
             {
                 ps.gameObject.SetActive(false);
-                list.Remove(ps);
+                effects.Remove(ps);
             }
         }
     }

@@ -84,7 +84,7 @@ public class LevelContainer : MonoBehaviour {
             }
             else {
                 // Prevent to many NullRefException when Destroying Wall chunk
-                if (tmpDestructible.transform.parent == null || !tmpDestructible.transform.parent.CompareTag("Wall")) {
+                if (tmpDestructible.transform.parent == null || !tmpDestructible.transform.parent.CompareTag(Wall.Tag)) {
                     tmpDestructible.gameObject.SetActive(false);
                 }
                 else {
@@ -111,17 +111,17 @@ public class LevelContainer : MonoBehaviour {
         if (itemInScene != null) {
             // Backwards: disabling an item removes it from this list.
             for (int i = itemInScene.Count - 1; i >= 0; i--) {
-                BaseItemBehaviour tmp = itemInScene[i];
+                BaseItemBehaviour item = itemInScene[i];
 
-                if (DragItemBehaviour.CurrentDrag == tmp.DragItemBehaviour) {
+                if (DragItemBehaviour.CurrentDrag == item.DragItemBehaviour) {
                     continue;
                 }
 
-                Vector3 position = tmp.transform.position;
+                Vector3 position = item.transform.position;
 
-                if (tmp.gameObject.activeInHierarchy) {
+                if (item.gameObject.activeInHierarchy) {
                     if (position.x < levelSize.Left || position.x > levelSize.Right || position.y < levelSize.Bottom) {
-                        tmp.gameObject.SetActive(false);
+                        item.gameObject.SetActive(false);
                     }
                 }
             }

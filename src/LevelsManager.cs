@@ -68,15 +68,15 @@ public class LevelsManager : GameSingleton<LevelsManager>
 
     public int LevelCountInWorl(int worldIndex)
     {
-        int levelsCountWoldInWorld = 0;
+        int levelCount = 0;
         foreach(SceneInfos sceneInfo in scenesInfos)
         {
             if (sceneInfo.WorldIndex == worldIndex)
             {
-                levelsCountWoldInWorld++;
+                levelCount++;
             }
         }
-        return levelsCountWoldInWorld;
+        return levelCount;
     }
 
     /// <summary>

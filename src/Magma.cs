@@ -31,19 +31,17 @@ public class Magma : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D collision)
     {
-        var r = collision.attachedRigidbody;
-        r.angularVelocity = 1f;
+        collision.attachedRigidbody.angularVelocity = 1f;
         // Add throws if this collider is already in the map, so an enter needs a matching exit.
         splash.Add(collision, new OnMagma(splashPool, yPosition, collision));
     }
 
     void OnTriggerStay2D(Collider2D collision)
     {
-        var r = collision.attachedRigidbody;
-        var temp = Time.deltaTime * gravitySpeed;
+        var body = collision.attachedRigidbody;
         // Eases velocity toward 0.5 upward; at 60 fps with gravitySpeed 1 it closes about 1/60 of
         // the gap per frame.
-        r.velocity = Vector2.Lerp(r.velocity, Vector2.up * 0.5f, temp);
+        body.velocity = Vector2.Lerp(body.velocity, Vector2.up * 0.5f, Time.deltaTime * gravitySpeed);
     }
 
     void OnTriggerExit2D(Collider2D collision)
@@ -57,10 +55,10 @@ public class Magma : MonoBehaviour
     {
         if (timer.IsTime())
         {
-            var keys = splash.Values;
+            var values = splash.Values;
             // The loop runs on a copy of the entries present at this tick.
-            OnMagma[] array = new OnMagma[keys.Count];
-            keys.CopyTo(array, 0);
+            OnMagma[] array = new OnMagma[values.Count];
+            values.CopyTo(array, 0);
 
 
             for (int i = 0; i < array.Length; i++)
@@ -87,7 +85,7 @@ public class Magma : MonoBehaviour
             this.collider2D = collider2D;
             // Walls take every Destructible below them; other objects use their own, else their
             // parents'.
-            if (collider2D.CompareTag("Wall"))
+            if (collider2D.CompareTag(Wall.Tag))
             {
                 Destructibles = collider2D.GetComponentsInChildren<Destructible>();
             }

@@ -28,7 +28,7 @@ public class PhysicHelper
 		}
 
 		private List<Trigger> triggers = new List<Trigger>();
-		private List<Trigger> tmp = new List<Trigger> ();
+		private List<Trigger> finishedTriggers = new List<Trigger> ();
 		public WakeUpBehavior() {}
 
 		public void AddTrigger(Rigidbody2D r) {
@@ -38,16 +38,16 @@ public class PhysicHelper
 		void Update() {
 			// Finished triggers are removed after the loop so removal does not shift the indices
 			// being walked.
-			tmp.Clear ();
+			finishedTriggers.Clear ();
 			for (int i = 0; i < triggers.Count; i++) {
 				triggers [i].Update ();
 				if (triggers [i].count == 0) {
-					tmp.Add (triggers [i]);
+					finishedTriggers.Add (triggers [i]);
 				}
 			}
 
-			for (int i = 0; i < tmp.Count; i++) {
-				triggers.Remove (tmp [i]);
+			for (int i = 0; i < finishedTriggers.Count; i++) {
+				triggers.Remove (finishedTriggers [i]);
 			}
 		}
 	}

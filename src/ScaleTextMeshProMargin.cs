@@ -20,16 +20,16 @@ public class ScaleTextMeshProMargin : MonoBehaviour {
   public void Scale() {
     TextMeshProUGUI textMeshPro = GetComponent<TextMeshProUGUI>();
 
-    Vector4 startMargin;
+    Vector4 scaledMargin;
 
     // Each call scales the current margin again, so calling Scale twice compounds the factor. w
     // and y follow the parent's width; x and z follow its height.
-    startMargin.w = Parent.sizeDelta.x * textMeshPro.margin.w / ReferenceRectSize.x;
-    startMargin.y = Parent.sizeDelta.x * textMeshPro.margin.y / ReferenceRectSize.x;
-    startMargin.x = Parent.sizeDelta.y * textMeshPro.margin.x / ReferenceRectSize.y;
-    startMargin.z = Parent.sizeDelta.y * textMeshPro.margin.z / ReferenceRectSize.y;
+    scaledMargin.w = Parent.sizeDelta.x * textMeshPro.margin.w / ReferenceRectSize.x;
+    scaledMargin.y = Parent.sizeDelta.x * textMeshPro.margin.y / ReferenceRectSize.x;
+    scaledMargin.x = Parent.sizeDelta.y * textMeshPro.margin.x / ReferenceRectSize.y;
+    scaledMargin.z = Parent.sizeDelta.y * textMeshPro.margin.z / ReferenceRectSize.y;
     
-    textMeshPro.margin = startMargin;
+    textMeshPro.margin = scaledMargin;
   }
 
 }

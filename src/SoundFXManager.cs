@@ -14,9 +14,9 @@ public class SoundFXManager : GameSingleton<SoundFXManager>
         public bool acceptTrigger { get; protected set; }
         SimpleTimer timer = new SimpleTimer(10);
 
-        public TriggerPool(int v)
+        public TriggerPool(int frequency)
         {
-            timer = new SimpleTimer(v);
+            timer = new SimpleTimer(frequency);
         }
 
         public void Update()

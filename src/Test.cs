@@ -37,14 +37,14 @@ public class Test : MonoBehaviour
     {
         float magnitude = 0;
         Vector2 vector;
-        float num;
+        float sqrMagnitude;
         for (int y = 0; y < 10000; y++)
         {
             // Hand-inlined subtraction and square root without creating a Vector2.
             vector.x = this.firstPosition.x - this.secondPosition.x;
             vector.y = this.firstPosition.y - this.secondPosition.y;
-            num = vector.x * vector.x + vector.y * vector.y;
-            magnitude = Mathf.Sqrt(num);
+            sqrMagnitude = vector.x * vector.x + vector.y * vector.y;
+            magnitude = Mathf.Sqrt(sqrMagnitude);
         }
         return magnitude;
     }

@@ -21,16 +21,16 @@ public class TouchZoom : MonoBehaviour
 	{
         if(DragItemBehaviour.CurrentDrag != null && !Inventory.Instance.IsPointerInZone)
         {
-            Vector3 dragTransform = DragItemBehaviour.CurrentDrag.transform.position;
+            Vector3 dragPosition = DragItemBehaviour.CurrentDrag.transform.position;
             if (DragItemBehaviour.CurrentDrag.ConditionForDrop == DragItemBehaviour.PositionValideCondition.NO_COLLIDER)
             {
-                AutoZoom(dragTransform);
+                AutoZoom(dragPosition);
             }
 
             // The camera keeps its own z so it is not moved onto the item's plane.
-            dragTransform.z = touchCamera.transform.position.z;
-            touchCamera.transform.position = dragTransform;
-            lastPosition = dragTransform;
+            dragPosition.z = touchCamera.transform.position.z;
+            touchCamera.transform.position = dragPosition;
+            lastPosition = dragPosition;
         }
 
     }

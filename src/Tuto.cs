@@ -46,11 +46,11 @@ public class Tuto : MonoBehaviour
             }
         }
 
-        foreach (var a in Actions)
+        foreach (var action in Actions)
         {
-            if (a.WHEN == Tuto.WHEN.OnEnable)
+            if (action.WHEN == Tuto.WHEN.OnEnable)
             {
-                a.gameObject.SetActive(a.activation);
+                action.gameObject.SetActive(action.activation);
             }
         }
         // HasActive is static and shared by all steps. Only a final step's disable or any step's
@@ -60,11 +60,11 @@ public class Tuto : MonoBehaviour
 
     private void OnDisable()
     {
-        foreach (var a in Actions)
+        foreach (var action in Actions)
         {
-            if (a.WHEN == Tuto.WHEN.OnDisable)
+            if (action.WHEN == Tuto.WHEN.OnDisable)
             {
-                a.gameObject.SetActive(a.activation);
+                action.gameObject.SetActive(action.activation);
             }
         }
 

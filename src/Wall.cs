@@ -194,7 +194,7 @@ public class Wall : MonoBehaviour, ICollisionHelper {
 			gameObject.SetActive (false);
 		//create new wall with the splitted bricks
 		} else if (splittedChildren [0].Count > 1 && splittedChildren [1].Count > 1) {
-			GameObject wallClone = Instantiate (emptyWall, transform.position, transform.rotation) as GameObject;
+			GameObject wallClone = Instantiate (emptyWall, transform.position, transform.rotation);
 			LevelContainer.SetAsChild(wallClone);
 			Wall wall = wallClone.GetComponent<Wall> ();
 			
@@ -230,35 +230,35 @@ public class Wall : MonoBehaviour, ICollisionHelper {
 		Vector2 left = Vector2.zero;
 		Vector2 right = Vector2.zero;
 
-		bool flagDensity = false;
-		float tmpDensity = 0.0f;
+		bool boundsInitialized = false;
+		float densitySum = 0.0f;
 
-		Destructible[] childrendestu = GetComponentsInChildren<Destructible> ();
+		Destructible[] childDestructibles = GetComponentsInChildren<Destructible> ();
 		
-		if (childrendestu.Length < 1) {
+		if (childDestructibles.Length < 1) {
 			gameObject.SetActive (false);
 			return;
 		}
 
-		if (childrendestu.Length == 1) {
-			DetachFromStructures(childrendestu[0]);
+		if (childDestructibles.Length == 1) {
+			DetachFromStructures(childDestructibles[0]);
 			gameObject.SetActive (false);
 			return;
 		}
 
-		isBreakable = childrendestu [0].IsBreakable;
-		materialProperties = childrendestu [0].materialProperties;
+		isBreakable = childDestructibles [0].IsBreakable;
+		materialProperties = childDestructibles [0].materialProperties;
 
-		for (int k = 0; k < childrendestu.Length; k++) {
-			Destructible d = childrendestu [k];
+		for (int k = 0; k < childDestructibles.Length; k++) {
+			Destructible d = childDestructibles [k];
 			d.parentRigidbody2D = rigidbody2D;
 			if (d.Component2DType == Component2DType.STRUCTURE_STUFF)
 				continue;
 			
-			if (!flagDensity) {
+			if (!boundsInitialized) {
 				left = d.collider2D.transform.localPosition;
 				right = d.collider2D.transform.localPosition;
-				flagDensity = true;
+				boundsInitialized = true;
 			}
 			Vector2 pos = new Vector2 (Mathf.RoundToInt(d.transform.localPosition.x), Mathf.RoundToInt(d.transform.localPosition.y));
 			size.y = (pos.y + 1) > size.y ? size.y + 1 : size.y;
@@ -268,7 +268,7 @@ public class Wall : MonoBehaviour, ICollisionHelper {
 			right.y = pos.y > right.y ? pos.y : right.y ;
 
 			Children.Add(d);
-			tmpDensity += d.collider2D.density;
+			densitySum += d.collider2D.density;
 			if (refreshCollider == false) {
 				if (isBreakable) {
 					d.IsBreakable = true;
@@ -281,14 +281,14 @@ public class Wall : MonoBehaviour, ICollisionHelper {
 			}
 		}
 
-		BoxCollider2D bc = childrendestu [0].collider2D as BoxCollider2D;
+		BoxCollider2D bc = childDestructibles [0].collider2D as BoxCollider2D;
 		size.x = bc.size.x;
 		size.y -= bc.edgeRadius*2;
 
 		boxCollider2D.size = size;
 		boxCollider2D.edgeRadius = bc.edgeRadius;
 		boxCollider2D.offset = (left + right) / 2.0f;
-		boxCollider2D.density = tmpDensity / Children.Count;
+		boxCollider2D.density = densitySum / Children.Count;
 	}
 
 	public void OnChildBroke(Destructible source) {
@@ -302,7 +302,7 @@ public class Wall : MonoBehaviour, ICollisionHelper {
 	protected void UnparentChildren() {
 		// Backwards: each unparented child leaves this list.
 		for (int k = transform.childCount - 1; k >= 0; k--) {
-			transform.GetChild(k).transform.SetParent(null);			
+			transform.GetChild(k).SetParent(null);			
 		}
 	}
 

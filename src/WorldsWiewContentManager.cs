@@ -100,13 +100,13 @@ public class WorldsWiewContentManager : MonoBehaviour
         // end world
     }
 
-    private void BuildLevelButton(GameObject worldPanel, LevelDatas currentScene, bool levelLock)
+    private void BuildLevelButton(GameObject panel, LevelDatas currentScene, bool levelLock)
     {
         //Instantiate the level button 
         GameObject tmpButton = Instantiate(levelButton);
-        tmpButton.transform.SetParent(worldPanel.GetComponentInChildren<GridLayoutGroup>().transform, false);
+        tmpButton.transform.SetParent(panel.GetComponentInChildren<GridLayoutGroup>().transform, false);
         Button button = tmpButton.GetComponent<Button>();
-        LevelDatas scn = PlayerDatas.Instance.GetLevelsDataByLevelName(currentScene.LevelName);
+        LevelDatas levelDatas = PlayerDatas.Instance.GetLevelsDataByLevelName(currentScene.LevelName);
         // The token is spent on the first locked button built after it was granted.
         if (levelLock && unlockTocken > 0)
         {
@@ -114,9 +114,9 @@ public class WorldsWiewContentManager : MonoBehaviour
             unlockTocken--;
         }
         // A level missing from saved data still gets a button, but no level is assigned to it.
-        if (scn != null)
+        if (levelDatas != null)
         {
-            button.GetComponent<LoadLevelOnClick>().SetLevel(scn, levelLock);
+            button.GetComponent<LoadLevelOnClick>().SetLevel(levelDatas, levelLock);
         }
 
     }
