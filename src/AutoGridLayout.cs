@@ -32,7 +32,7 @@ public class AutoGridLayout : GridLayoutGroup
             }
 
             // With 10 children and 3 columns this gives 4 rows.
-            m_y = Mathf.CeilToInt((float)transform.childCount / (float)m_x);
+            m_y = Mathf.CeilToInt((float)transform.childCount / m_x);
         }
         else
         {
@@ -42,7 +42,7 @@ public class AutoGridLayout : GridLayoutGroup
                 m_y = 1;
             }
 
-            m_x = Mathf.CeilToInt((float)transform.childCount / (float)m_y);
+            m_x = Mathf.CeilToInt((float)transform.childCount / m_y);
         }
 
         //Caculate the height
@@ -51,8 +51,6 @@ public class AutoGridLayout : GridLayoutGroup
         float m_Width = rectTransform.rect.width - (m_x - 1) * spacing.x - (padding.right + padding.left);
 
         //Calculate the size of the child
-        Vector2 mm_Size = new Vector2(m_Width / (float)m_x, m_Height / (float)m_y);
-
-        cellSize = mm_Size;
+        cellSize = new Vector2(m_Width / m_x, m_Height / m_y);
     }
 }

@@ -8,7 +8,6 @@ public class ButtonBehaviour : MonoBehaviour {
     private bool pressed;
     [SerializeField]
     private float reactionForceY;
-    private int colCount;
     public bool ReactionNegative;
 
     public float ActivationForce = 1f;

@@ -7,11 +7,11 @@ using UnityEngine;
 /// </summary>
 public static class GameUtil
 {
+	private static List<Destructible> destructibleList = new List<Destructible> ();
 	/// <summary>
 	/// Shared buffer: each call of the four-argument FindDestructibleInRadius clears and refills
 	/// the same list, so copy a result before searching again.
 	/// </summary>
-	private static List<Destructible> destructibleList = new List<Destructible> ();
 	private static List<Destructible> destructiblesInRadius = new List<Destructible> (); 
 
 	public static float CalculImpactForce (Collision2D collision, Rigidbody2D rigidbody2d)

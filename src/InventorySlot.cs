@@ -95,7 +95,7 @@ public class InventorySlot : MonoBehaviour, IPointerDownHandler
         fixDrag = true;
 
         // SPAWN ITEM
-        DragItemBehaviour.CurrentDrag = GameSingleton<SimplePoolManager>.Instance.Spawn(ItemPrefab, (Vector2)Camera.main.ScreenToWorldPoint(eventData.position), Quaternion.identity).GetComponent<DragItemBehaviour>();
+        DragItemBehaviour.CurrentDrag = GameSingleton<SimplePoolManager>.Instance.Spawn(ItemPrefab, Camera.main.ScreenToWorldPoint(eventData.position), Quaternion.identity).GetComponent<DragItemBehaviour>();
 
 
         // Forwarding the down event starts the item's own drag state before the counts are

@@ -46,7 +46,7 @@ public class ItemDropFailBehaviour : MonoBehaviour
         if (Instance == null) return;
 
         // Alpha falls linearly from 1 to 0; with 0.5 s left it is half transparent.
-        image.color = Color.Lerp(invisible, Color.white, (fadeDuration / 1f));
+        image.color = Color.Lerp(invisible, Color.white, fadeDuration);
         fadeDuration -= Time.deltaTime;
 
         if (fadeDuration <= 0f)

@@ -84,7 +84,8 @@ public class MissionsManager : SceneSingleton<MissionsManager> {
     if (levelUIManager == null) {
       Debug.LogError("levelUIManager not found !");
     }
-    // The first end check runs after 0.2 s, then every 5 s (see Update).
+    // SimpleTimer takes a frequency: the first end check runs after 5 s, then every 0.2 s (see
+    // Update).
     timer = new SimpleTimer(0.2f);
     stat = null;
   }
@@ -118,8 +119,8 @@ public class MissionsManager : SceneSingleton<MissionsManager> {
 
     if (!isLevelOver && timer.IsTime()) {
       RefreshIsLevelOver();
-      // The exact comparison matches only the value set in Awake, so the switch to 5 s happens
-      // once.
+      // The exact comparison matches only the value set in Awake, so the switch to 5 checks a
+      // second happens once.
       if (timer.Frequency == 0.2f) {
         timer.Frequency = 5f;
       }

@@ -128,7 +128,7 @@ public class PurpleOrbBehaviour : BaseItemBehaviour
         // The collider is turned off after activation, so the item removal in OnCollisionEnter2D
         // only applies to contacts made before this point.
         collider2D.enabled = false;
-        GameSingleton<SimplePoolManager>.Instance.Spawn(blackHoleEffect, (Vector2)transform.position);
+        GameSingleton<SimplePoolManager>.Instance.Spawn(blackHoleEffect, transform.position);
     }
 
     // SUPRESSION DES ITEM.
@@ -137,7 +137,7 @@ public class PurpleOrbBehaviour : BaseItemBehaviour
         // Before activation the orb collides like a normal item and removes nothing.
         if (!isActivated) return;
 
-        if (coll.gameObject.tag == "Item")
+        if (coll.gameObject.tag == DragItemBehaviour.Tag)
         {
             coll.gameObject.SetActive(false);
         }

@@ -169,15 +169,13 @@ public class SimplePoolManager : GameSingleton<SimplePoolManager>
         {
             foreach (GameObject go in this.idle.ToArray())
             {
-                go.gameObject.transform.SetParent(this.container);
+                go.transform.SetParent(this.container);
                 this.spawnCount = this.idle.Count;
             }
 
-            int count = this.idle.Count;
             while (this.idle.Count > this.spawnCount)
             {
                 Destroy(this.idle.Pop());
-                count--;
             }
         }
     }

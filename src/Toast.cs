@@ -10,7 +10,7 @@ public class Toast : MonoBehaviour {
 	TextMeshProUGUI text;
 	Image image;
 	static GameObject prefab;
-	[SerializeField] Vector2 velocity = (Vector3)Vector2.up;
+	[SerializeField] Vector2 velocity = Vector2.up;
 
 	float alphaFading;
 	RectTransform rectTransform;

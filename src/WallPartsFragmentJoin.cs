@@ -9,7 +9,7 @@ public class WallPartsFragmentJoin : MonoBehaviour {
 	/// first, the next-to-last for the last, otherwise the one above or below.
 	/// </summary>
 	void Start () {
-		Wall w = transform.GetComponentInParent<Wall> () as Wall;
+		Wall w = transform.GetComponentInParent<Wall> ();
 
 		if (w != null) {
 			// The sibling index of the parent brick is used, so this object must sit one level
