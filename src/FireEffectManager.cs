@@ -20,7 +20,7 @@ public class FireEffectManager : GameSingleton<FireEffectManager>
         {
             var ps = effects[i];
 
-            // A fire effect destroyed with its scene is only dropped from the effects.
+            // A fire effect destroyed with its scene is only dropped from the list.
             if (ps == null)
             {
                 effects.RemoveAt(i);
